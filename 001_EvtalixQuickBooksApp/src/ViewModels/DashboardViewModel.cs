@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using Evtalix.Framework.Common;
 using Evtalix.Framework.Ui.Helpers;
 using Evtalix.Framework.Ui.ViewModels.Common;
-using Evtalix.QuickBooks.App.Interfaces;
 using Evtalix.QuickBooks.App.Navigation;
 using Evtalix.QuickBooks.App.ViewModels.TimeEntries;
 using Evtalix.QuickBooks.Services;

@@ -13,7 +13,6 @@ using Evtalix.QuickBooks.App.Models.QBImport;
 using Evtalix.QuickBooks.App.Navigation;
 using Evtalix.QuickBooks.App.Properties;
 using Evtalix.QuickBooks.Services;
-using Evtalix.QuickBooks.Services.Events;
 using Evtalix.QuickBooks.Services.Model;
 using Evtalix.QuickBooks.Services.QBServices.Contracts;
 using Evtalix.Services;
@@ -341,7 +340,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
 
         private IQBCustomer GetMappingCustomer(int customerId)
         {
-            var mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Customer, customerId);
+            var mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Customers, customerId);
             // When there is no stored mapping the result is always null. More than one
             // accounting-package customer with the same FullName makes SingleOrDefault throw.
             return QBCustomers.SingleOrDefault(c => mappedValue != null && c.FullName == mappedValue);

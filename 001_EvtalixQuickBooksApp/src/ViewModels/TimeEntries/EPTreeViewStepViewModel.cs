@@ -588,7 +588,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 
             private IQBCustomer GetMappingCustomer(Customer customer)
             {
-                string mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Customer, customer.Id);
+                string mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Customers, customer.Id);
                 // A stored mapping is resolved by full name against the QB lists that were just
                 // loaded. A mapped name that no longer exists gives null. A duplicate full name
                 // throws.
@@ -597,13 +597,13 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 
             private IQBJob GetMappingJobForProject(Project project)
             {
-                string mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Project, project.ProjectId);
+                string mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Projects, project.ProjectId);
                 return QBJobs.SingleOrDefault(c => mappedValue != null && c.FullName == mappedValue);
             }
 
             private IQBJob GetMappingJobForTask(Task task)
             {
-                string mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Task, task.Id);
+                string mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Tasks, task.Id);
                 return QBJobs.SingleOrDefault(c => mappedValue != null && c.FullName == mappedValue);
             }
 
@@ -689,9 +689,9 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
                     // Only jobs, customers and employees already marked Exist are added to the
                     // lists passed to the preview. Union removes duplicates against the session's
                     // existing lists.
-                    var customersToGo = from t in timeTrackings where t.Job != null && t.Job.Customer.Status == QBObjectStatus.Exist select t.Job.Customer;
-                    var employeesToGo = (from t in timeTrackings where t.Employee != null && t.Employee.Status == QBObjectStatus.Exist select t.Employee).ToList();
-                    var jobsToGo = (from t in timeTrackings where t.Job != null && t.Job.Status == QBObjectStatus.Exist select t.Job).ToList();
+                    var customersToGo = from t in timeTrackings where t.Job != null && t.Job.Customer.Status == QBObjectStatus.Exists select t.Job.Customer;
+                    var employeesToGo = (from t in timeTrackings where t.Employee != null && t.Employee.Status == QBObjectStatus.Exists select t.Employee).ToList();
+                    var jobsToGo = (from t in timeTrackings where t.Job != null && t.Job.Status == QBObjectStatus.Exists select t.Job).ToList();
 
                     _qbSession.MappingService.Save();
 

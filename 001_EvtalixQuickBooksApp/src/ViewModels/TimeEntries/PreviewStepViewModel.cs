@@ -11,7 +11,6 @@ using Evtalix.QuickBooks.App.Models;
 using Evtalix.QuickBooks.App.Navigation;
 using Evtalix.QuickBooks.Services;
 using Evtalix.QuickBooks.Services.Extensions;
-using Evtalix.QuickBooks.Services.Helpers;
 using Evtalix.QuickBooks.Services.Model;
 using Caliburn.Micro;
 using Caliburn.Micro.Extras;

@@ -17,7 +17,6 @@ using Evtalix.QuickBooks.Services;
 using Evtalix.QuickBooks.Services.Mapping;
 using Evtalix.QuickBooks.Services.Model;
 using Evtalix.QuickBooks.Services.QBServices.Contracts;
-using Evtalix.QuickBooks.Services.Sdk.Core;
 using Evtalix.Services;
 using Caliburn.Micro;
 using Caliburn.Micro.Extras;
@@ -334,7 +333,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
 
         private IQBEmployee GetMappingEmployee(int userId)
         {
-            var mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Employee, userId);
+            var mappedValue = _qbSession.MappingService.GetMappingItemValue(MappingItemObjectType.Users, userId);
             // Links by full name, so two employees with the same full name make SingleOrDefault
             // throw; no mapping yields null.
             return QBEmployees.SingleOrDefault(c => mappedValue != null && c.FullName == mappedValue);
