@@ -1,0 +1,64 @@
+// Stand-in for Caliburn.Micro's event aggregator: IHandle<T>, IEventAggregator and EventAggregator.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+
+namespace Caliburn.Micro
+{
+    public interface IHandle<TMessage>
+    {
+        void Handle(TMessage message);
+    }
+
+    public interface IEventAggregator
+    {
+        void Subscribe(object subscriber);
+
+        void Publish(object message);
+    }
+
+    /// <summary>
+    /// Holds its subscribers and hands each published message, on the publishing thread, to every
+    /// IHandle&lt;T&gt; of every subscriber whose T the message is (variant generic interfaces
+    /// included). A handler's exception reaches the publisher.
+    /// </summary>
+    public class EventAggregator : IEventAggregator
+    {
+        private readonly List<object> subscribers = new List<object>();
+
+        public virtual void Subscribe(object subscriber)
+        {
+            lock (subscribers)
+            {
+                if (!subscribers.Any(s => ReferenceEquals(s, subscriber))) subscribers.Add(subscriber);
+            }
+        }
+
+        public virtual void Publish(object message)
+        {
+            object[] targets;
+            lock (subscribers)
+            {
+                targets = subscribers.ToArray();
+            }
+            foreach (var target in targets)
+            {
+                var handlers = target.GetType().GetInterfaces().Where(i => i.IsGenericType
+                    && i.GetGenericTypeDefinition() == typeof(IHandle<>)
+                    && i.GetGenericArguments()[0].IsInstanceOfType(message));
+                foreach (var handler in handlers)
+                {
+                    try
+                    {
+                        handler.GetMethod("Handle").Invoke(target, new[] { message });
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    }
+                }
+            }
+        }
+    }
+}
