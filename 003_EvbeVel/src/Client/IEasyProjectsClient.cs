@@ -1,0 +1,8 @@
+using System;
+
+namespace EvbeVel.Client
+{
+    public interface IEasyProjectsClient : IDisposable
+    {
+    }
+}

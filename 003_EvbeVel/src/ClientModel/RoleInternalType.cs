@@ -1,0 +1,7 @@
+namespace EasyProjects.ClientModel.Entities
+{
+    public enum RoleInternalType
+    {
+        LimitedAccessUser = 3
+    }
+}
