@@ -1,6 +1,7 @@
 using System;
 using Evtalix.QuickBooks.Services.SessionFramework;
 using QBFC12Lib;
+using JetBrains.Annotations;
 
 namespace Evtalix.QuickBooks.Services
 {

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using JetBrains.Annotations;
 
 namespace Evtalix.QuickBooks.Services.Model
 {

@@ -118,7 +118,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                                qbJob.StartDate = timeEntry.Task.StartDate;
                                qbJob.EndDate = timeEntry.Task.EndDate;
 
-                               var qbTimeTrack = new QBTimeTracking()
+                               IQBTimeTracking qbTimeTrack = new QBTimeTracking()
                                {
                                    Status = QBObjectStatus.New,
                                    Job = qbJob,
