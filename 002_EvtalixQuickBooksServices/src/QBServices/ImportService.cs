@@ -140,7 +140,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
         }
         /// <summary>
         /// When isUpdate is false, email is copied only onto employees that do not yet exist. When
-        /// it is true, it is also copied onto existing ones, and an Undefined status is moved to
+        /// it is true, it is also copied onto existing ones, and an Exists status is moved to
         /// Update so the employee Import will write it.
         /// </summary>
         public IList<IQBEmployee> GetEmployees(IEnumerable<IUser> users, bool isUpdate)
@@ -165,7 +165,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                     emp.Email = user.Email;
                 }
 
-                if (emp.Status == QBObjectStatus.Undefined && isUpdate)
+                if (emp.Status == QBObjectStatus.Exists && isUpdate)
                 {
                     emp.Status = QBObjectStatus.Update;
                 }
@@ -219,7 +219,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                                             };
                                         }
 
-                                        if (qbCustomerJob.Status == QBObjectStatus.Undefined && isUpdate)
+                                        if (qbCustomerJob.Status == QBObjectStatus.Exists && isUpdate)
                                         {
                                             qbCustomerJob.Status = QBObjectStatus.Update;
                                         }
