@@ -23,11 +23,4 @@ namespace Evtalix.Framework.Ui.Navigation
             get { return typeof(T); }
         }
     }
-
-    /// <summary>
-    /// Asks for the step, or the screen, shown before the current one.
-    /// </summary>
-    public class GoToBack
-    {
-    }
 }

@@ -12,6 +12,11 @@ namespace Evtalix.QuickBooks.App.Navigation
     {
     }
 
+    /// <summary>Returns to the step, or the screen, shown before the current one.</summary>
+    public class GoToBack
+    {
+    }
+
     /// <summary>Opens the time entries wizard.</summary>
     public class GoToTimeEntries
     {
