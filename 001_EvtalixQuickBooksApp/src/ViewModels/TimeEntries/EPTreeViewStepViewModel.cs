@@ -25,6 +25,7 @@ using ReactiveUI.Xaml;
 
 namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 {
+    [PropertyChanged.DoNotNotify]
     public class EPTreeViewStepViewModel : StepViewModelBase
     {
         private static readonly NLog.Logger AnotarLogger = NLog.LogManager.GetLogger("Evtalix.QuickBooks.App.ViewModels.TimeEntries.EPTreeViewStepViewModel");

@@ -19,6 +19,7 @@ using ReactiveUI.Xaml;
 
 namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 {
+    [PropertyChanged.DoNotNotify]
     public class PreviewStepViewModel : StepViewModelBase
     {
         private readonly IQBSession _qbSession;

@@ -25,6 +25,7 @@ using ReactiveUI.Xaml;
 
 namespace Evtalix.QuickBooks.App.ViewModels.Users
 {
+    [PropertyChanged.DoNotNotify]
     public partial class EPUsersStepViewModel : StepViewModelBase
     {
         private readonly EasyProjectsConnection _connection;
