@@ -38,7 +38,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
             _eventAggregator.Subscribe(this);
 
             _connection.Connected.BindTo(this, v => v.QBConnectionViewModel.IsEnabled);
-            _qbSession.Connected.BindTo(this, v => v.EPUsersStepViewModel.IsEnabled);
+            _qbSession.SessionOpened.BindTo(this, v => v.EPUsersStepViewModel.IsEnabled);
 
             DisplayName = Resources.UsersView_Header;
             EPConnectionViewModel.DisplayName = Resources.EasyProjects_StepName;

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Caliburn.Micro;
+using EasyProjectsStandIn;
+using Evtalix.Framework;
+using Evtalix.Framework.Common;
+using Evtalix.Framework.Licensing;
+using Evtalix.QuickBooks.App.Properties;
+using Evtalix.Tests.Helpers;
+using Evtalix.Tests.QuickBooks;
+using Xunit;
+
+// The app's settings and the mapping table are stored once per user, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Evtalix.Tests.App
+{
+    /// <summary>
+    /// What an app test runs against: the Easy Projects stand-in on a free port, a fresh copy of the
+    /// QuickBooks stand-in company, and the stored settings pointing at both.
+    /// </summary>
+    public class AppTestHost : IDisposable
+    {
+        public AppTestHost()
+        {
+            DispatcherPatch.Install();
+            Server = EasyProjectsServer.StartOnFreePort(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample-data.xml"));
+            CompanyFile = QuickBooksTestData.NewCompanyFile();
+            new SettingsManager().SaveSettings(new ClientSettings { EasyProjectsRoot = Server.Root.ToString(), UserName = "admin", Password = "admin123" });
+            new QBSettingsManager().SaveSettings(new QBClientSettings { QBFile = CompanyFile, Timeout = TimeSpan.FromSeconds(30) });
+        }
+
+        public EasyProjectsServer Server { get; private set; }
+
+        public string CompanyFile { get; private set; }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            Assert.True(DispatcherPatch.PumpUntil(condition, TimeSpan.FromSeconds(20)), "timed out");
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Keeps every message published on the aggregator it subscribes to.
+    /// </summary>
+    public class PublishedMessages : IHandle<object>
+    {
+        private readonly List<object> _messages = new List<object>();
+
+        public PublishedMessages(IEventAggregator events)
+        {
+            events.Subscribe(this);
+        }
+
+        public IList<object> All
+        {
+            get { lock (_messages) return _messages.ToList(); }
+        }
+
+        public void Handle(object message)
+        {
+            lock (_messages) _messages.Add(message);
+        }
+    }
+
+    /// <summary>
+    /// The test's own licence, handed to the wizards in place of the program's free one.
+    /// </summary>
+    public class TestLicense : ILicenseService, ILicense
+    {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        public ILicense License { get { return this; } }
+        public bool IsFree { get; set; }
+        public bool IsTrial { get; set; }
+        public DateTime ExpiredDate { get; set; }
+        public int Quantity { get; set; }
+    }
+
+    /// <summary>
+    /// Keeps the view models it is asked to show instead of opening windows.
+    /// </summary>
+    public class RecordingWindowManager : IWindowManager
+    {
+        public readonly List<object> Shown = new List<object>();
+
+        public bool? ShowDialog(object rootModel)
+        {
+            Shown.Add(rootModel);
+            return true;
+        }
+
+        public void ShowWindow(object rootModel)
+        {
+            Shown.Add(rootModel);
+        }
+    }
+}
