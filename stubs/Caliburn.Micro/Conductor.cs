@@ -51,9 +51,9 @@ namespace Caliburn.Micro
                 {
                     (activeItem as IDeactivate)?.Deactivate(closePrevious);
                     if (newItem != null && !Items.Contains(newItem)) Items.Add(newItem);
+                    if (IsActive) (newItem as IActivate)?.Activate();
                     activeItem = newItem;
                     NotifyOfPropertyChange("ActiveItem");
-                    if (IsActive) (newItem as IActivate)?.Activate();
                 }
 
                 /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Windows.Threading;
 
 namespace Caliburn.Micro
 {
@@ -19,13 +20,15 @@ namespace Caliburn.Micro
     }
 
     /// <summary>
-    /// Holds its subscribers and hands each published message, on the publishing thread, to every
-    /// IHandle&lt;T&gt; of every subscriber whose T the message is (variant generic interfaces
-    /// included). A handler's exception reaches the publisher.
+    /// Holds its subscribers and hands each published message, on the UI thread (the thread that
+    /// created the aggregator, waiting for it from any other), to every IHandle&lt;T&gt; of every
+    /// subscriber whose T the message is (variant generic interfaces included). A handler's
+    /// exception reaches the publisher.
     /// </summary>
     public class EventAggregator : IEventAggregator
     {
         private readonly List<object> subscribers = new List<object>();
+        private readonly Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
 
         public virtual void Subscribe(object subscriber)
         {
@@ -37,6 +40,28 @@ namespace Caliburn.Micro
 
         public virtual void Publish(object message)
         {
+            if (!dispatcher.CheckAccess())
+            {
+                ExceptionDispatchInfo error = null;
+                using (var done = new System.Threading.ManualResetEvent(false))
+                {
+                    dispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(() =>
+                    {
+                        try
+                        {
+                            Publish(message);
+                        }
+                        catch (System.Exception e)
+                        {
+                            error = ExceptionDispatchInfo.Capture(e);
+                        }
+                        done.Set();
+                    }));
+                    done.WaitOne();
+                }
+                error?.Throw();
+                return;
+            }
             object[] targets;
             lock (subscribers)
             {

@@ -113,6 +113,9 @@ namespace EasyProjectsStandIn
                 lock (_sync)
                     status = Handle(context.Request, out body);
                 response.StatusCode = status;
+                // Each answer closes its connection, so no client keeps talking to a stopped server
+                // whose port a new one may take.
+                response.KeepAlive = false;
                 if (body != null)
                 {
                     var bytes = Encoding.UTF8.GetBytes(body.ToString(SaveOptions.DisableFormatting));

@@ -30,15 +30,16 @@ namespace Evtalix.Tests.App
             CompanyFile = QuickBooksTestData.NewCompanyFile();
             new SettingsManager().SaveSettings(new ClientSettings { EasyProjectsRoot = Server.Root.ToString(), UserName = "admin", Password = "admin123" });
             new QBSettingsManager().SaveSettings(new QBClientSettings { QBFile = CompanyFile, Timeout = TimeSpan.FromSeconds(30) });
+            new QBSettingsManager().SaveAppSettings(new QBAppSettings());
         }
 
         public EasyProjectsServer Server { get; private set; }
 
         public string CompanyFile { get; private set; }
 
-        public static void WaitFor(Func<bool> condition)
+        public static void WaitFor(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
-            Assert.True(DispatcherPatch.PumpUntil(condition, TimeSpan.FromSeconds(20)), "timed out");
+            Assert.True(DispatcherPatch.PumpUntil(condition, TimeSpan.FromSeconds(20)), "timed out waiting at line " + line);
         }
 
         public void Dispose()

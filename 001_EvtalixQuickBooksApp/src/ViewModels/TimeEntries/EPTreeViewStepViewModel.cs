@@ -318,8 +318,8 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
         {
             base.OnActivate();
             // Every activation reloads everything off the UI thread, including when the step is
-            // revisited.
-            Observable.Start(RefreshAllData);
+            // revisited; as Refresh does, so a failed load reaches the step's notifications.
+            RefreshCommand.Execute(null);
         }
 
         #endregion
@@ -687,12 +687,11 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 
                     var timeTrackings = _qbSession.ImportService.GetTimeTracking(importData);
 
-                    // Only jobs, customers and employees already marked Exist are added to the
-                    // lists passed to the preview. Union removes duplicates against the session's
-                    // existing lists.
-                    var customersToGo = from t in timeTrackings where t.Job != null && t.Job.Customer.Status == QBObjectStatus.Exists select t.Job.Customer;
-                    var employeesToGo = (from t in timeTrackings where t.Employee != null && t.Employee.Status == QBObjectStatus.Exists select t.Employee).ToList();
-                    var jobsToGo = (from t in timeTrackings where t.Job != null && t.Job.Status == QBObjectStatus.Exists select t.Job).ToList();
+                    // Jobs, customers and employees not yet in QuickBooks are added to the lists
+                    // passed to the preview, which hold the session's existing ones.
+                    var customersToGo = from t in timeTrackings where t.Job != null && t.Job.Customer.Status != QBObjectStatus.Exists select t.Job.Customer;
+                    var employeesToGo = (from t in timeTrackings where t.Employee != null && t.Employee.Status != QBObjectStatus.Exists select t.Employee).ToList();
+                    var jobsToGo = (from t in timeTrackings where t.Job != null && t.Job.Status != QBObjectStatus.Exists select t.Job).ToList();
 
                     _qbSession.MappingService.Save();
 

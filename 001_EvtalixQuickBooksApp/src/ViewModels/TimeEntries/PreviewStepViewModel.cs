@@ -103,7 +103,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
         public virtual IQBItem SelectedItemService
         {
             get { return _selectedItemService; }
-            protected set
+            set
             {
                 if (_selectedItemService == value) return;
                 _selectedItemService = value;
@@ -163,7 +163,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
             // import turns it off, so a second click cannot start a second import.
             ImportCommand = new ReactiveAsyncCommand(this.ObservableForProperty(p => p.BusyWatcher.IsBusy).Value().Select(v => !v));
             Notificator.RegisterCommand(ImportCommand);
-            ImportCommand.Subscribe(o =>
+            ImportCommand.RegisterAsyncAction(o =>
             {
                 // Copy the entries before Unbind nulls QBTimeTrackings, so the background import
                 // still has its own list to work on.
@@ -172,16 +172,14 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
                 // Unbind runs before the import starts, so the preview grid is emptied as soon as
                 // the user confirms.
                 Unbind();
-                // The import and the summary build run off the UI thread. The busy ticket is
-                // released only after the GoToFinish event is published.
-                Observable.Start(() =>
+                // The import and the summary build run off the UI thread, and their errors reach
+                // the step's notifications. The busy ticket is released only after the GoToFinish
+                // event is published.
+                using (BusyWatcher.GetTicket())
                 {
-                    using (BusyWatcher.GetTicket())
-                    {
-                        _qbSession.ImportService.Import(qbTimeTrackingsResult);
-                        _eventAggregator.Publish(new TimeEntryNavigationEvent.GoToFinish(GetObjectsResult(qbTimeTrackingsResult).ToList()));
-                    }
-                });
+                    _qbSession.ImportService.Import(qbTimeTrackingsResult);
+                    _eventAggregator.Publish(new TimeEntryNavigationEvent.GoToFinish(GetObjectsResult(qbTimeTrackingsResult).ToList()));
+                }
             });
 
             NextCommand = new ReactiveAsyncCommand();
