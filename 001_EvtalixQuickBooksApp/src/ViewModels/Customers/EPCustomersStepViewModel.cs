@@ -135,7 +135,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
             {
                 return this.allIsSelected;
             }
-            protected set
+            set
             {
                 if (this.allIsSelected == value)
                 {

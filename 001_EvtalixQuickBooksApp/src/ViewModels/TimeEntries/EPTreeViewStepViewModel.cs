@@ -145,7 +145,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
         public virtual User SelectedUser
         {
             get { return _selectedUser; }
-            protected set
+            set
             {
                 if (_selectedUser == value)
                     return;
@@ -217,7 +217,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
         public virtual bool? AllIsSelected
         {
             get { return _allIsSelected; }
-            protected set
+            set
             {
                 if (_allIsSelected == value)
                     return;

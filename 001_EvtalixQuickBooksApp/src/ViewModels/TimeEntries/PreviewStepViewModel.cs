@@ -103,7 +103,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
         public virtual IQBItem SelectedItemService
         {
             get { return _selectedItemService; }
-            protected set
+            set
             {
                 if (_selectedItemService == value) return;
                 _selectedItemService = value;

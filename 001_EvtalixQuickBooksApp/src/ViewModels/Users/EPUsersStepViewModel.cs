@@ -118,7 +118,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
         public virtual bool? AllIsSelected
         {
             get { return allIsSelected; }
-            protected set
+            set
             {
                 if (allIsSelected == value)
                 {
