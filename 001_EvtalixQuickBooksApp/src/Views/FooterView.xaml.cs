@@ -1,0 +1,10 @@
+namespace Evtalix.QuickBooks.App.Views
+{
+    public partial class FooterView
+    {
+        public FooterView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evtalix.QuickBooks.App.Views
+{
+    public partial class WizardView
+    {
+        public WizardView()
+        {
+            InitializeComponent();
+        }
+    }
+}
