@@ -1,0 +1,10 @@
+namespace Evtalix.QuickBooks.App.Views.Customers
+{
+    public partial class EPCustomersStepView
+    {
+        public EPCustomersStepView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evtalix.QuickBooks.App.Views
+{
+    public partial class FinishStepViewBase
+    {
+        public FinishStepViewBase()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evtalix.QuickBooks.App.Views.Users
+{
+    public partial class EPUsersStepView
+    {
+        public EPUsersStepView()
+        {
+            InitializeComponent();
+        }
+    }
+}
