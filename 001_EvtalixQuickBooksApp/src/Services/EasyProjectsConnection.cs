@@ -98,58 +98,73 @@ namespace Evtalix.Services
             }
         }
 
-        public class UsersSource
+        /// <summary>
+        /// Reads resources through the connection's client; before Connect, that is an
+        /// OfflineClientException.
+        /// </summary>
+        public abstract class Source
         {
             private readonly EasyProjectsConnection _connection;
 
-            internal UsersSource(EasyProjectsConnection connection)
+            internal Source(EasyProjectsConnection connection)
             {
                 _connection = connection;
+            }
+
+            protected IObservable<T> Get<T>()
+            {
+                return Observable.Defer(() => _connection.Client.GetAsync<T>());
+            }
+
+            protected EasyProjectsClient Client
+            {
+                get { return _connection.Client; }
+            }
+        }
+
+        public class UsersSource : Source
+        {
+            internal UsersSource(EasyProjectsConnection connection) : base(connection)
+            {
             }
 
             public virtual IObservable<User> All()
             {
-                return Observable.Defer(() => _connection.Client.GetAsync<User>());
+                return Get<User>();
             }
 
             public virtual IObservable<Role> GetRoles()
             {
-                return Observable.Defer(() => _connection.Client.GetAsync<Role>());
+                return Get<Role>();
             }
 
             public virtual IObservable<Customer> GetCustomers()
             {
-                return Observable.Defer(() => _connection.Client.GetAsync<Customer>());
+                return Get<Customer>();
             }
         }
 
-        public class ProjectsSource
+        public class ProjectsSource : Source
         {
-            private readonly EasyProjectsConnection _connection;
-
-            internal ProjectsSource(EasyProjectsConnection connection)
+            internal ProjectsSource(EasyProjectsConnection connection) : base(connection)
             {
-                _connection = connection;
             }
 
             public virtual IObservable<Project> All()
             {
-                return Observable.Defer(() => _connection.Client.GetAsync<Project>());
+                return Get<Project>();
             }
         }
 
-        public class TasksSource
+        public class TasksSource : Source
         {
-            private readonly EasyProjectsConnection _connection;
-
-            internal TasksSource(EasyProjectsConnection connection)
+            internal TasksSource(EasyProjectsConnection connection) : base(connection)
             {
-                _connection = connection;
             }
 
             public virtual IObservable<Task> All()
             {
-                return Observable.Defer(() => _connection.Client.GetAsync<Task>());
+                return Get<Task>();
             }
 
             /// <summary>
@@ -157,23 +172,20 @@ namespace Evtalix.Services
             /// </summary>
             public virtual IObservable<TimeEntry> GetTimeLogs(DateTime from, DateTime to)
             {
-                return Observable.Defer(() => _connection.Client.Query<TimeEntry>()
+                return Observable.Defer(() => Client.Query<TimeEntry>()
                     .Where(t => t.EntryDate >= from && t.EntryDate <= to).ToList().ToObservable());
             }
         }
 
-        public class AccountSource
+        public class AccountSource : Source
         {
-            private readonly EasyProjectsConnection _connection;
-
-            internal AccountSource(EasyProjectsConnection connection)
+            internal AccountSource(EasyProjectsConnection connection) : base(connection)
             {
-                _connection = connection;
             }
 
             public virtual IObservable<AccountInfo> GetAccountInfo()
             {
-                return Observable.Defer(() => _connection.Client.GetAsync<AccountInfo>());
+                return Get<AccountInfo>();
             }
         }
     }

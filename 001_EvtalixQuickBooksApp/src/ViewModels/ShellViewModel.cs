@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Caliburn.Micro;
-using Evtalix.Framework.Ui.Navigation;
 using Evtalix.Framework.Ui.ViewModels.Framework;
 using Evtalix.QuickBooks.App.Navigation;
 using Evtalix.QuickBooks.App.Properties;
