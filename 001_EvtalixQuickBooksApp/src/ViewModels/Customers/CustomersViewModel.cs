@@ -50,7 +50,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
 
             // Each later step is enabled only once the connection it depends on is up.
             _connection.Connected.BindTo(this, v => v.QBConnectionViewModel.IsEnabled);
-            _qbSession.Connected.BindTo(this, v => v.EPUsersStepViewModel.IsEnabled);
+            _qbSession.SessionOpened.BindTo(this, v => v.EPUsersStepViewModel.IsEnabled);
 
             DisplayName = Resources.CustomersView_Header;
             EPConnectionViewModel.DisplayName = Resources.EasyProjects_StepName;

@@ -198,14 +198,14 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
 
             this.Notificator.RegisterCommand(NextCommand);
 
-            NextCommand.Subscribe(o =>
+            NextCommand.RegisterAsyncAction(o =>
             {
                 // Snapshot the rows before Unbind clears CustomersData, because the background
                 // import reads this copy.
                 var qbCustomersDataResult = CustomersData.ToList();
                 this.Unbind();
 
-                Observable.Start(() =>
+                // Runs off the dispatcher; what it throws reaches the notifications via ThrownExceptions.
                 {
                     using (this.BusyWatcher.GetTicket())
                     {
@@ -267,7 +267,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
 
                         this._eventAggregator.Publish(new CustomersNavigationEvent.GoToFinish(qbCustomers.ToList<IQBObject>()));
                     }
-                });
+                }
             });
 
             // A null value (mixed rows) is ignored by SelectAll, so setting the indeterminate

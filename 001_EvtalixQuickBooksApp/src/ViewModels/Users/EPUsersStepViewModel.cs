@@ -190,7 +190,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
 
             // Next runs only while BusyWatcher reports not busy, so a second click cannot start a
             // parallel import while loading or importing holds a ticket.
-            NextCommand.Subscribe(o =>
+            NextCommand.RegisterAsyncAction(o =>
                                   {
                                       // The list is copied before Unbind clears UsersData, so the
                                       // background work below still sees the operator's ticks
@@ -199,11 +199,10 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
 
                                       Unbind();
 
-                                      // The import runs off the dispatcher; any exception thrown
-                                      // here surfaces through the observable rather than the
-                                      // caller, and the ticket is released by the using block
-                                      // either way.
-                                      Observable.Start(() =>
+                                      // The command runs this off the dispatcher; any exception
+                                      // thrown here goes to its ThrownExceptions, so to the step's
+                                      // notifications, and the ticket is released by the using
+                                      // block either way.
                                                        {
                                                            using (BusyWatcher.GetTicket())
                                                            {
@@ -261,7 +260,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
 
                                                                _eventAggregator.Publish(new UsersNavigationEvent.GoToFinish(employeesForImport.ToList<IQBObject>()));
                                                            }
-                                                       });
+                                                       }
                                   });
 
             // The header checkbox value is applied on the dispatcher; a null (mixed) value leaves
