@@ -1,8 +1,11 @@
 // Stand-in for Caliburn.Micro's event aggregator: IHandle<T>, IEventAggregator and EventAggregator.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Threading;
 
 namespace Caliburn.Micro
 {
@@ -19,13 +22,16 @@ namespace Caliburn.Micro
     }
 
     /// <summary>
-    /// Holds its subscribers and hands each published message, on the publishing thread, to every
-    /// IHandle&lt;T&gt; of every subscriber whose T the message is (variant generic interfaces
-    /// included). A handler's exception reaches the publisher.
+    /// Holds its subscribers and hands each published message to every IHandle&lt;T&gt; of every
+    /// subscriber whose T the message is (variant generic interfaces included). Like the library's
+    /// default, it delivers on the UI thread: the thread of the Dispatcher it was made on (the
+    /// publishing thread when that had none), waiting for it. A handler's exception reaches the
+    /// publisher.
     /// </summary>
     public class EventAggregator : IEventAggregator
     {
         private readonly List<object> subscribers = new List<object>();
+        private readonly Dispatcher dispatcher = Dispatcher.FromThread(Thread.CurrentThread);
 
         public virtual void Subscribe(object subscriber)
         {
@@ -37,6 +43,19 @@ namespace Caliburn.Micro
 
         public virtual void Publish(object message)
         {
+            if (dispatcher != null && !dispatcher.CheckAccess())
+            {
+                // Background: Mono's Dispatcher may lose an operation queued from another thread at
+                // one priority while it runs one of another; its Invoke also does not hand back errors.
+                ExceptionDispatchInfo error = null;
+                dispatcher.Invoke(DispatcherPriority.Background, new Action(() =>
+                {
+                    try { Publish(message); }
+                    catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+                }));
+                error?.Throw();
+                return;
+            }
             object[] targets;
             lock (subscribers)
             {

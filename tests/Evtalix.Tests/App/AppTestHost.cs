@@ -2,12 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Threading;
 using Caliburn.Micro;
 using EasyProjectsStandIn;
 using Evtalix.Framework;
 using Evtalix.Framework.Common;
 using Evtalix.Framework.Licensing;
+using Evtalix.Framework.Ui.ViewModels.Framework;
+using Evtalix.QuickBooks.App;
 using Evtalix.QuickBooks.App.Properties;
+using Evtalix.QuickBooks.App.ViewModels;
+using Evtalix.QuickBooks.App.ViewModels.Connection;
 using Evtalix.Tests.Helpers;
 using Evtalix.Tests.QuickBooks;
 using Xunit;
@@ -39,6 +44,33 @@ namespace Evtalix.Tests.App
         public static void WaitFor(Func<bool> condition)
         {
             Assert.True(DispatcherPatch.PumpUntil(condition, TimeSpan.FromSeconds(20)), "timed out");
+        }
+
+        /// <summary>
+        /// Runs what the test thread's Dispatcher holds, as the UI thread does between two clicks.
+        /// </summary>
+        public static void DoEvents()
+        {
+            var frame = new DispatcherFrame();
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            Dispatcher.PushFrame(frame);
+        }
+
+        /// <summary>
+        /// Builds the shell with the licence, opens the tile's wizard and passes both connection
+        /// steps, as the clicks would; returns the shell with the wizard's third step active.
+        /// </summary>
+        public static ShellViewModel OpenImportStep(ILicenseService license, Type tile)
+        {
+            var shell = AppBootstrapper.CreateShell(new RecordingWindowManager(), license);
+            shell.Activate();
+            shell.Dashboard.TileCommand.Execute(tile);
+            var wizard = (NavigableConductor)shell.ActiveItem;
+            ((EPConnectionViewModel)wizard.ActiveItem).ConnectCommand.Execute(null);
+            WaitFor(() => wizard.ActiveItem is QBConnectionViewModel);
+            ((QBConnectionViewModel)wizard.ActiveItem).ConnectCommand.Execute(null);
+            WaitFor(() => wizard.ActiveItem == wizard.Items[2]);
+            return shell;
         }
 
         public void Dispose()
