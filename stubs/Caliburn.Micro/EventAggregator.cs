@@ -1,8 +1,10 @@
 // Stand-in for Caliburn.Micro's event aggregator: IHandle<T>, IEventAggregator and EventAggregator.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Windows.Threading;
 
 namespace Caliburn.Micro
@@ -20,15 +22,16 @@ namespace Caliburn.Micro
     }
 
     /// <summary>
-    /// Holds its subscribers and hands each published message, on the UI thread (the thread that
-    /// created the aggregator, waiting for it from any other), to every IHandle&lt;T&gt; of every
-    /// subscriber whose T the message is (variant generic interfaces included). A handler's
-    /// exception reaches the publisher.
+    /// Holds its subscribers and hands each published message to every IHandle&lt;T&gt; of every
+    /// subscriber whose T the message is (variant generic interfaces included). Like the library's
+    /// default, it delivers on the UI thread: the thread of the Dispatcher it was made on (the
+    /// publishing thread when that had none), waiting for it. A handler's exception reaches the
+    /// publisher.
     /// </summary>
     public class EventAggregator : IEventAggregator
     {
         private readonly List<object> subscribers = new List<object>();
-        private readonly Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+        private readonly Dispatcher dispatcher = Dispatcher.FromThread(Thread.CurrentThread);
 
         public virtual void Subscribe(object subscriber)
         {
@@ -40,25 +43,16 @@ namespace Caliburn.Micro
 
         public virtual void Publish(object message)
         {
-            if (!dispatcher.CheckAccess())
+            if (dispatcher != null && !dispatcher.CheckAccess())
             {
+                // Background: Mono's Dispatcher may lose an operation queued from another thread at
+                // one priority while it runs one of another; its Invoke also does not hand back errors.
                 ExceptionDispatchInfo error = null;
-                using (var done = new System.Threading.ManualResetEvent(false))
+                dispatcher.Invoke(DispatcherPriority.Background, new Action(() =>
                 {
-                    dispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(() =>
-                    {
-                        try
-                        {
-                            Publish(message);
-                        }
-                        catch (System.Exception e)
-                        {
-                            error = ExceptionDispatchInfo.Capture(e);
-                        }
-                        done.Set();
-                    }));
-                    done.WaitOne();
-                }
+                    try { Publish(message); }
+                    catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+                }));
                 error?.Throw();
                 return;
             }

@@ -39,18 +39,8 @@ namespace Evtalix.Tests.App
                 new XElement("Customer", new XAttribute("Name", "Web Shop"))));
             company.Save(_host.CompanyFile);
 
-            var shell = AppBootstrapper.CreateShell(new RecordingWindowManager(), _license);
-            shell.Activate();
-            shell.Dashboard.TileCommand.Execute(typeof(GoToTimeEntries));
+            var shell = AppTestHost.OpenImportStep(_license, typeof(GoToTimeEntries), serverDown ? _host.Server.Dispose : (Action)null);
             _wizard = (TimeEntriesViewModel)shell.ActiveItem;
-            _wizard.EPConnectionViewModel.ConnectCommand.Execute(null);
-            AppTestHost.WaitFor(() => _wizard.ActiveItem is QBConnectionViewModel);
-            if (serverDown)
-            {
-                _host.Server.Dispose();
-            }
-            _wizard.QBConnectionViewModel.ConnectCommand.Execute(null);
-            AppTestHost.WaitFor(() => _wizard.ActiveItem is EPTreeViewStepViewModel);
             return _wizard.EPTreeViewStepViewModel;
         }
 
