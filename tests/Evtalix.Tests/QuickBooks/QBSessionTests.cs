@@ -7,6 +7,12 @@ using Evtalix.QuickBooks.Services.Model;
 using Evtalix.QuickBooks.Services.QBServices.Contracts;
 using Evtalix.QuickBooks.Services.SessionFramework;
 using Xunit;
+// The import's inputs are the app's own data classes, as the program hands them in.
+using User = Evtalix.QuickBooks.App.Models.QBImport.UserData;
+using Customer = Evtalix.QuickBooks.App.Models.QBImport.CustomerData;
+using Project = Evtalix.QuickBooks.App.Models.QBImport.ProjectData;
+using Task = Evtalix.QuickBooks.App.Models.QBImport.TaskData;
+using TimeEntry = Evtalix.QuickBooks.App.Models.QBImport.TimeEntryData;
 
 namespace Evtalix.Tests.QuickBooks
 {
