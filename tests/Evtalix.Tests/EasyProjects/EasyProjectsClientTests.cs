@@ -7,9 +7,10 @@ using System.Reactive.Linq;
 using EasyProjectsStandIn;
 using EvbeVel.Client;
 using EvbeVel.Exceptions;
+using Evtalix.Model;
 using Evtalix.Tests.EasyProjects.Entities;
 using Xunit;
-using Task = Evtalix.Tests.EasyProjects.Entities.Task;
+using Task = Evtalix.Model.Task;
 
 namespace Evtalix.Tests.EasyProjects
 {
@@ -105,7 +106,7 @@ namespace Evtalix.Tests.EasyProjects
 
                 Assert.Equal(new[] { 1, 2, 3, 4 }, users.Select(u => u.UserId));
                 Assert.Equal("Dana Lee", user.Name);
-                Assert.Equal(new[] { 4, 9 }, entries.Select(t => t.TimeEntryId));
+                Assert.Equal(new[] { "Payment form", "Shoot" }, entries.Select(t => t.Description));
                 Assert.Equal(8m, entries.Sum(t => t.Duration));
             }
         }
