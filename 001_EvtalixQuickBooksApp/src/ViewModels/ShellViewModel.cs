@@ -78,6 +78,12 @@ namespace Evtalix.QuickBooks.App.ViewModels
             }
         }
 
+        public override void ActivateItem(IScreen item)
+        {
+            base.ActivateItem(item);
+            Toolbar.DisplayBackButton = ActiveItem != Dashboard;
+        }
+
         private void Show(IScreen screen)
         {
             if (screen == ActiveItem)

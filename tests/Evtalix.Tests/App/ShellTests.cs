@@ -49,6 +49,7 @@ namespace Evtalix.Tests.App
             _shell.Dashboard.TileCommand.Execute(typeof(GoToUsers));
             var users = Assert.IsType<UsersViewModel>(_shell.ActiveItem);
             Assert.IsType<EPConnectionViewModel>(users.ActiveItem);
+            Assert.True(_shell.Toolbar.DisplayBackButton);
 
             _shell.Dashboard.TileCommand.Execute(typeof(GoToCustomers));
             Assert.IsType<EPConnectionViewModel>(Assert.IsType<CustomersViewModel>(_shell.ActiveItem).ActiveItem);
@@ -64,8 +65,10 @@ namespace Evtalix.Tests.App
             // Back walks the wizard's steps first, then the screens.
             _shell.Toolbar.BackCommand.Execute(null);
             Assert.Same(firstStep, timeEntries.ActiveItem);
+            Assert.True(_shell.Toolbar.DisplayBackButton);
             _shell.Toolbar.BackCommand.Execute(null);
             Assert.Same(_shell.Dashboard, _shell.ActiveItem);
+            Assert.False(_shell.Toolbar.DisplayBackButton);
         }
 
         [Fact]
