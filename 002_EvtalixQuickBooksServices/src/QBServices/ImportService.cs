@@ -256,6 +256,11 @@ namespace Evtalix.QuickBooks.Services.QBServices
                         // on the two being equal.
                         importedEmployees.Add(timeTracking.Employee.FullName);
                     }
+                    else
+                    {
+                        // Already created in this call, as for jobs below.
+                        timeTracking.Employee.Status = QBObjectStatus.Created;
+                    }
                 }
                 #endregion
 
@@ -267,6 +272,10 @@ namespace Evtalix.QuickBooks.Services.QBServices
                     {
                         timeTracking.Job.Customer = Session.CustomerJobsService.GetOrCreateCustomer(timeTracking.Job.Customer.Name);
                         importedCustomers.Add(timeTracking.Job.Customer.Name);
+                    }
+                    else
+                    {
+                        timeTracking.Job.Customer.Status = QBObjectStatus.Created;
                     }
                 }
                 #endregion

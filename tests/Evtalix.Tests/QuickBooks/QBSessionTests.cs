@@ -151,10 +151,21 @@ namespace Evtalix.Tests.QuickBooks
                     Duration = new TimeSpan(1, 30, 0), EntryDate = new DateTime(2024, 2, 5), Description = "Endpoints"
                 };
 
-                var timeTracking = session.ImportService.GetTimeTracking(new[] { entry }).Single();
+                // A second entry of the same new employee and customer, which the first creates.
+                var second = new TimeEntry
+                {
+                    Id = 7206, User = entry.User, Task = task, Duration = new TimeSpan(0, 45, 0),
+                    EntryDate = new DateTime(2024, 2, 6), Description = "Reviews"
+                };
+
+                var entries = session.ImportService.GetTimeTracking(new[] { entry, second });
+                var timeTracking = entries[0];
                 Assert.Equal("Hooli:App:Backend", timeTracking.Job.FullName);
-                timeTracking.ItemService = session.ItemsService.GetItem("Consulting");
-                session.ImportService.Import(new[] { timeTracking });
+                foreach (var t in entries)
+                {
+                    t.ItemService = session.ItemsService.GetItem("Consulting");
+                }
+                session.ImportService.Import(entries);
 
                 Assert.Equal(QBObjectStatus.Created, timeTracking.Status);
                 Assert.Equal(QBObjectStatus.Created, timeTracking.Employee.Status);
@@ -162,6 +173,8 @@ namespace Evtalix.Tests.QuickBooks
                 Assert.Equal(QBObjectStatus.Created, timeTracking.Job.Parent.Status);
                 Assert.Equal(QBObjectStatus.Created, timeTracking.Job.Status);
                 Assert.Equal(new DateTime(2024, 2, 5), timeTracking.TimeCreated);
+                Assert.Equal(QBObjectStatus.Created, entries[1].Employee.Status);
+                Assert.Equal(QBObjectStatus.Created, entries[1].Job.Customer.Status);
                 Assert.Contains(session.CustomerJobs, c => c.Job.FullName == "Hooli:App:Backend");
 
                 var stored = session.TimeTrackingService.GetTimeEntries().Single(t => t.Notes == "Endpoints");
@@ -170,7 +183,7 @@ namespace Evtalix.Tests.QuickBooks
                 Assert.Equal("Nina Park", stored.Employee.Name);
                 Assert.Equal("Hooli", stored.Job.Customer.Name);
                 Assert.Equal("Hooli:App:Backend", stored.Job.FullName);
-                Assert.Equal(2, session.TimeTrackingService.GetCountOfTimeEntries());
+                Assert.Equal(3, session.TimeTrackingService.GetCountOfTimeEntries());
             }
         }
 
