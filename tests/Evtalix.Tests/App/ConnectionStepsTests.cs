@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Threading.Tasks;
 using Caliburn.Micro;
 using Evtalix.Framework;
 using Evtalix.QuickBooks.App.Navigation;
@@ -144,6 +145,17 @@ namespace Evtalix.Tests.App
             Assert.Equal(DateRangeType.Custom, range.TimeEntry_Import_DataRangeType);
             Assert.Equal(new DateTime(2024, 4, 1), range.TimeEntry_Import_DataFrom);
             Assert.Equal(new DateTime(2024, 4, 12), range.TimeEntry_Import_DataTo);
+
+            // Steps save and load from the task pool and the UI thread at once; the store stays readable.
+            for (var round = 0; round < 30; round++)
+            {
+                Task.WaitAll(
+                    Task.Run(() => settingsManager.SaveSettings(stored)),
+                    Task.Run(() => qbSettingsManager.SaveSettings(qbStored)),
+                    Task.Run(() => qbSettingsManager.SaveAppSettings(range)),
+                    Task.Run(() => qbSettingsManager.LoadAppSettings()));
+                Assert.Equal("dlee", new SettingsManager().LoadSettings().UserName);
+            }
         }
     }
 }
