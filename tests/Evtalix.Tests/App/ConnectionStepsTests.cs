@@ -149,11 +149,11 @@ namespace Evtalix.Tests.App
             // Steps save and load from the task pool and the UI thread at once; the store stays readable.
             for (var round = 0; round < 30; round++)
             {
-                Task.WaitAll(
-                    Task.Run(() => settingsManager.SaveSettings(stored)),
-                    Task.Run(() => qbSettingsManager.SaveSettings(qbStored)),
-                    Task.Run(() => qbSettingsManager.SaveAppSettings(range)),
-                    Task.Run(() => qbSettingsManager.LoadAppSettings()));
+                Parallel.Invoke(
+                    () => settingsManager.SaveSettings(stored),
+                    () => qbSettingsManager.SaveSettings(qbStored),
+                    () => qbSettingsManager.SaveAppSettings(range),
+                    () => qbSettingsManager.LoadAppSettings());
                 Assert.Equal("dlee", new SettingsManager().LoadSettings().UserName);
             }
         }
