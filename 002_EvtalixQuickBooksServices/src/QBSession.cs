@@ -369,9 +369,11 @@ namespace Evtalix.QuickBooks.Services
                 }
                 catch (COMException ex)
                 {
-                    // Dropping the manager makes the next SessionManager access create a new COM
+                    // The connection opened above is closed on the manager that opened it, then
+                    // dropping the manager makes the next SessionManager access create a new COM
                     // instance with the auth preferences set again. The same holds in the two
                     // handlers below.
+                    CloseConnection();
                     _sessionManager = null;
                     var error = "BeginSession Error";
                     AnotarLogger.ErrorException("Exception occurred in 'Void BeginSession()'. " + error, ex);
@@ -389,6 +391,7 @@ namespace Evtalix.QuickBooks.Services
                 }
                 catch(TimeoutException ex)
                 {
+                    CloseConnection();
                     _sessionManager = null;
                     var error = "Timeout BeginSession Error";
                     AnotarLogger.ErrorException("Exception occurred in 'Void BeginSession()'. " + error, ex);
@@ -396,6 +399,7 @@ namespace Evtalix.QuickBooks.Services
                 }
                 catch (Exception ex)
                 {
+                    CloseConnection();
                     _sessionManager = null;
                     var error = "Unexpected BeginSession Error";
                     AnotarLogger.ErrorException("Exception occurred in 'Void BeginSession()'. " + error, ex);
@@ -416,9 +420,9 @@ namespace Evtalix.QuickBooks.Services
         {
             try
             {
-                // Same guard: nothing to end, and the manager is not created just to end a
-                // session.
-                if (!IsSessionOpen && _sessionManager == null) return;
+                // Nothing to end unless a session is open, so the manager is neither created nor
+                // asked to end a session it has not begun.
+                if (!IsSessionOpen) return;
 
                 AnotarLogger.Trace("End session");
                 SessionManager.EndSession();
@@ -662,12 +666,14 @@ namespace Evtalix.QuickBooks.Services
                 }
 
                 // Major is the whole part of the highest version and Minor is whatever digits
-                // follow "0." in the leftover fraction. For example, 12.5 gives Major 12, leftover
-                // 0.5, text "0.5", so Minor is 5. 13.0 gives leftover 0, text "0", so Minor is 0.
+                // follow "0." in the leftover fraction, rounded to two places. For example, 12.5
+                // gives Major 12, leftover 0.5, text "0.5", so Minor is 5; 13.1 gives leftover
+                // 0.0999..., rounded 0.1, so Minor is 1. 13.0 gives leftover 0, text "0", so Minor
+                // is 0.
                 var version = new SDKVersion { Version = sdk, Major = (short)sdk, Minor = 0 };
 
                 var v = sdk - version.Major;
-                var s = v.ToString();
+                var s = Math.Round(v, 2).ToString(CultureInfo.InvariantCulture);
                 version.Minor = s.Length > 1 ? Int16.Parse(s.Substring(2)) : (short)0;
 
                 // Ends the session opened above. Later requests open one again through

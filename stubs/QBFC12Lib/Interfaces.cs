@@ -51,7 +51,15 @@ namespace QBFC12Lib
         IBSTRList SupportedQBXMLVersionList { get; }
     }
 
-    public interface IAccountQuery : IQBBase { }
+    public interface IAccountQuery : IQBBase
+    {
+        IORAccountListQuery ORAccountListQuery { get; }
+    }
+
+    public interface IORAccountListQuery : IQBBase
+    {
+        IAccountListFilter AccountListFilter { get; }
+    }
 
     public interface ICustomerQuery : IQBBase
     {
@@ -80,6 +88,11 @@ namespace QBFC12Lib
     }
 
     public interface ICustomerListFilter : IQBBase
+    {
+        IQBENActiveStatusType ActiveStatus { get; }
+    }
+
+    public interface IAccountListFilter : IQBBase
     {
         IQBENActiveStatusType ActiveStatus { get; }
     }

@@ -171,7 +171,8 @@ namespace QBFC12Lib
 
         private IResponse Query(string kind, Query query)
         {
-            var status = query.Text("ORListQuery", "ListFilter", "ActiveStatus") ?? query.Text("ORCustomerListQuery", "CustomerListFilter", "ActiveStatus") ?? "ActiveOnly";
+            var status = query.Text("ORListQuery", "ListFilter", "ActiveStatus") ?? query.Text("ORCustomerListQuery", "CustomerListFilter", "ActiveStatus")
+                         ?? query.Text("ORAccountListQuery", "AccountListFilter", "ActiveStatus") ?? "ActiveOnly";
             var found = _lists[kind].Where(r => kind == "TimeTracking" || status == "All" || r.Bool("IsActive") == (status == "ActiveOnly")).ToList();
             if (found.Count == 0) return new Response(1, "Warn", "A query request did not find a matching object in QuickBooks", null, 0);
 
@@ -323,7 +324,7 @@ namespace QBFC12Lib
         IEmployeeAdd, IEmployeeMod, IEmployeeRet, IEmployeePayrollInfo, IOREarnings, IVendorAdd, IVendorMod, IVendorRet,
         IOtherNameAdd, IOtherNameMod, IOtherNameRet, IItemServiceAdd, IItemServiceRet, IORItemRet, IORSalesPurchase,
         ISalesOrPurchase, IORPrice, ITimeTrackingAdd, ITimeTrackingRet, IQBBaseRef, IAddress, IORListQuery, IListFilter,
-        IORCustomerListQuery, ICustomerListFilter
+        IORCustomerListQuery, ICustomerListFilter, IORAccountListQuery, IAccountListFilter
     {
         public readonly Dictionary<string, object> Fields = new Dictionary<string, object>();
         private readonly bool _grow;
@@ -469,6 +470,8 @@ namespace QBFC12Lib
         public IListFilter ListFilter { get { return Get<IListFilter>(); } }
         public IORCustomerListQuery ORCustomerListQuery { get { return Get<IORCustomerListQuery>(); } }
         public ICustomerListFilter CustomerListFilter { get { return Get<ICustomerListFilter>(); } }
+        public IORAccountListQuery ORAccountListQuery { get { return Get<IORAccountListQuery>(); } }
+        public IAccountListFilter AccountListFilter { get { return Get<IAccountListFilter>(); } }
         public IQBENActiveStatusType ActiveStatus { get { return Get<IQBENActiveStatusType>(); } }
     }
 

@@ -44,9 +44,9 @@ namespace Evtalix.QuickBooks.Services.Model
         /// <param name="name">text to escape</param>
         public static string EscapeNameForQB(this string name)
         {
-            // Trim runs before Replace, so a colon at either end becomes a space that stays in the
-            // result, e.g. " A:B: " gives "A B ". A null name throws here.
-            string escaped = name.Trim().Replace(':',' ');
+            // Replace runs before Trim, so a colon at either end is trimmed with the spaces, e.g.
+            // " A:B: " gives "A B". A null name throws here.
+            string escaped = name.Replace(':',' ').Trim();
             return escaped;
         }
     }

@@ -38,9 +38,9 @@ namespace Evtalix.QuickBooks.Services.Model
             {
                 if (_isBillable == value) return;
                 _isBillable = value;
-                // Billable status feeds the ItemService validation, so listeners bound to "Item"
-                // are told as well as those bound to IsBillable.
-                OnPropertyChanged("Item");
+                // Billable status feeds the ItemService validation, so listeners bound to
+                // "ItemService" are told as well as those bound to IsBillable.
+                OnPropertyChanged("ItemService");
                 OnPropertyChanged("IsBillable");
             }
         }

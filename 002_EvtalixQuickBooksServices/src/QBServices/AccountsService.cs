@@ -165,11 +165,11 @@ namespace Evtalix.QuickBooks.Services.QBServices
         {
             if (query == null)
                 throw new ArgumentNullException("query", "[NullGuard] query is null.");
-            var listFilter = query as IItemQuery;
-            // Only queries that are IItemQuery get the "All" active-status filter; other query
-            // types keep the SDK default.
+            var listFilter = query as IAccountQuery;
+            // Only account queries get the "All" active-status filter; other query types keep the
+            // SDK default.
             if (listFilter != null)
-                listFilter.ORListQuery.ListFilter.ActiveStatus.SetAsString("All");
+                listFilter.ORAccountListQuery.AccountListFilter.ActiveStatus.SetAsString("All");
         }
         /// <summary>
         /// Conversion maps by enum member name; a name with no match in the target enum leaves the

@@ -280,6 +280,7 @@ namespace Evtalix.QuickBooks.Services.QBServices {
                         City = billAddress.City != null ? billAddress.City.GetValue() : string.Empty,
                         State = billAddress.State != null ? billAddress.State.GetValue() : string.Empty,
                         PostalCode = billAddress.PostalCode != null ? billAddress.PostalCode.GetValue() : string.Empty,
+                        Country = billAddress.Country != null ? billAddress.Country.GetValue() : string.Empty,
                     };
                 }
 
@@ -295,6 +296,7 @@ namespace Evtalix.QuickBooks.Services.QBServices {
                         City = shipAddress.City != null ? shipAddress.City.GetValue() : string.Empty,
                         State = shipAddress.State != null ? shipAddress.State.GetValue() : string.Empty,
                         PostalCode = shipAddress.PostalCode != null ? shipAddress.PostalCode.GetValue() : string.Empty,
+                        Country = shipAddress.Country != null ? shipAddress.Country.GetValue() : string.Empty,
                     };
                 }
 
@@ -331,7 +333,7 @@ namespace Evtalix.QuickBooks.Services.QBServices {
 
         #region Inner classes
         /// <summary>
-        /// Equality ignores case, while the hash comes from the case-sensitive Name.GetHashCode.
+        /// Equality and the hash both ignore case, in the invariant culture.
         /// </summary>
         public class CustomerComparer : IEqualityComparer<IQBCustomer> {
             public bool Equals(IQBCustomer x, IQBCustomer y) {
@@ -339,7 +341,7 @@ namespace Evtalix.QuickBooks.Services.QBServices {
             }
 
             public int GetHashCode(IQBCustomer obj) {
-                return obj.Name.GetHashCode();
+                return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.Name);
             }
         }
         #endregion

@@ -444,7 +444,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
 
             public int GetHashCode(IQBEmployee obj)
             {
-                return obj.Name.GetHashCode();
+                return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.Name);
             }
         }
     }

@@ -105,10 +105,10 @@ namespace Evtalix.QuickBooks.Services.QBServices
                     // The customer reference uses the job's current full name, not a stored
                     // reference ID.
                     add.CustomerRef.FullName.SetValue(timeTracking.Job.GetCurrentJobFullName());
-                    // Only the Hours, Minutes and Seconds parts of the TimeSpan are sent, as
-                    // shorts. For example, 2h 30m gives (2, 30, 0). The last argument marks the
-                    // duration as positive.
-                    add.Duration.SetValue(Convert.ToInt16(timeTracking.Duration.Hours), Convert.ToInt16(timeTracking.Duration.Minutes), Convert.ToInt16(timeTracking.Duration.Seconds), false);
+                    // The whole hours, then the Minutes and Seconds parts of the TimeSpan are
+                    // sent, as shorts. For example, 2h 30m gives (2, 30, 0) and 1 day 1h gives
+                    // (25, 0, 0). The last argument marks the duration as positive.
+                    add.Duration.SetValue(Convert.ToInt16(Math.Truncate(timeTracking.Duration.TotalHours)), Convert.ToInt16(timeTracking.Duration.Minutes), Convert.ToInt16(timeTracking.Duration.Seconds), false);
                     // Notes are sent only when they have visible text, so blank descriptions leave
                     // the field unset.
                     if(!string.IsNullOrWhiteSpace(timeTracking.Notes))

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Evtalix.QuickBooks.Services.Model;
+using Evtalix.QuickBooks.Services.QBServices;
 using Xunit;
 // The import's inputs are the app's own data classes, as the program hands them in.
 using User = Evtalix.QuickBooks.App.Models.QBImport.UserData;
@@ -71,6 +72,15 @@ namespace Evtalix.Tests.QuickBooks
                 Assert.Equal(QBObjectStatus.New, job.Customer.Status);
                 Assert.Equal("Hooli", job.Customer.Name);
             }
+        }
+
+        [Fact]
+        public void ComparersMatchNamesWhateverTheirCase()
+        {
+            Assert.Single(new IQBCustomer[] { new QBCustomer { Name = "Acme Corp" }, new QBCustomer { Name = "ACME CORP" } }
+                .Distinct(new CustomerJobsService.CustomerComparer()));
+            Assert.Single(new IQBEmployee[] { new QBEmployee { Name = "John Smith" }, new QBEmployee { Name = "john smith" } }
+                .Distinct(new EmployeeService.EmployeeComparer()));
         }
 
         [Fact]

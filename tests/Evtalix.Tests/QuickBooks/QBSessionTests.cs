@@ -41,6 +41,7 @@ namespace Evtalix.Tests.QuickBooks
                 var error = Assert.Throws<QBException>(() => session.BeginSession());
                 Assert.Contains(missing, error.Message);
                 Assert.False(session.IsSessionOpen);
+                Assert.False(session.IsConnectionOpen);
             }
         }
 
@@ -58,6 +59,7 @@ namespace Evtalix.Tests.QuickBooks
                 var acme = session.CustomerJobs.Single(c => c.Name == "Acme Corp" && c.Job.IsCustomerJob);
                 Assert.Equal("Acme Corporation", acme.CompanyName);
                 Assert.Equal("Springfield", acme.BillAddress.City);
+                Assert.Equal(new[] { "US", "US" }, new[] { acme.BillAddress.Country, acme.ShipAddress.Country });
                 Assert.Equal("555-0100", acme.Phone);
 
                 Assert.Equal(new[] { "John Smith", "Mary Jones", "Pat Doe", "Bob Builder", "Sam Helper" }, session.Employees.Select(e => e.Name));
@@ -73,10 +75,11 @@ namespace Evtalix.Tests.QuickBooks
                 Assert.Equal(120, consulting.Price);
                 Assert.Equal("Consulting Income", consulting.Account.FullName);
 
-                Assert.Equal(new[] { "Consulting Income", "Checking" }, session.Accounts.Select(a => a.FullName));
+                Assert.Equal(new[] { "Consulting Income", "Checking", "Old Savings" }, session.Accounts.Select(a => a.FullName));
                 Assert.Equal(AccountType.atBank, session.Accounts[1].AccountType);
                 Assert.Equal(2500, session.Accounts[1].Balance);
-                Assert.Equal(2, session.AccountsService.GetCountOfAccounts());
+                Assert.False(session.Accounts[2].IsActive);
+                Assert.Equal(3, session.AccountsService.GetCountOfAccounts());
             }
         }
 
@@ -151,10 +154,11 @@ namespace Evtalix.Tests.QuickBooks
                     Duration = new TimeSpan(1, 30, 0), EntryDate = new DateTime(2024, 2, 5), Description = "Endpoints"
                 };
 
-                // A second entry of the same new employee and customer, which the first creates.
+                // A second entry of the same new employee and customer, which the first creates,
+                // of more than a day.
                 var second = new TimeEntry
                 {
-                    Id = 7206, User = entry.User, Task = task, Duration = new TimeSpan(0, 45, 0),
+                    Id = 7206, User = entry.User, Task = task, Duration = new TimeSpan(1, 2, 45, 0),
                     EntryDate = new DateTime(2024, 2, 6), Description = "Reviews"
                 };
 
@@ -179,6 +183,7 @@ namespace Evtalix.Tests.QuickBooks
 
                 var stored = session.TimeTrackingService.GetTimeEntries().Single(t => t.Notes == "Endpoints");
                 Assert.Equal(new TimeSpan(1, 30, 0), stored.Duration);
+                Assert.Equal(new TimeSpan(26, 45, 0), session.TimeTrackingService.GetTimeEntries().Single(t => t.Notes == "Reviews").Duration);
                 Assert.True(stored.IsBillable);
                 Assert.Equal("Nina Park", stored.Employee.Name);
                 Assert.Equal("Hooli", stored.Job.Customer.Name);
@@ -193,6 +198,7 @@ namespace Evtalix.Tests.QuickBooks
             using (var session = QuickBooksTestData.NewSession())
             {
                 Assert.Equal(QBObjectStatus.Exists, session.AccountsService.GetOrCreateAccount("Checking").Status);
+                Assert.Equal(QBObjectStatus.Exists, session.AccountsService.GetOrCreateAccount("Old Savings").Status);
                 Assert.Equal(QBObjectStatus.Successfully, session.AccountsService.GetOrCreateAccount("Travel Income").Status);
                 Assert.Equal(QBObjectStatus.Exists, session.AccountsService.GetOrCreateAccount("travel income").Status);
 
@@ -202,7 +208,7 @@ namespace Evtalix.Tests.QuickBooks
                 session.ReloadData();
                 Assert.Contains(session.Accounts, a => a.FullName == "Travel Income" && a.IsActive);
                 Assert.Contains(session.Items, i => i.FullName == "Training" && i.ItemType == QBItemType.Service);
-                Assert.Equal(3, session.AccountsService.GetCountOfAccounts());
+                Assert.Equal(4, session.AccountsService.GetCountOfAccounts());
             }
         }
 
