@@ -34,9 +34,9 @@ namespace PullingView
 
         public float GetAverage()
         {
-            // Divides by _size, not Count, so until the window fills the result is low: size 4
-            // with one reading 8 gives 2.
-            return sum / _size;
+            // Divides by the readings held, so before the window fills it is the mean of those:
+            // size 4 with one reading 8 gives 8. No reading yet gives 0.
+            return sum / System.Math.Max(values.Count, 1);
         }
     }
 }

@@ -36,11 +36,11 @@ namespace Evtalix.Tests.PullingView
         }
 
         [Fact]
-        public void AveragerDividesTheNewestReadingsByItsWindow()
+        public void AveragerIsTheMeanOfTheNewestReadingsInItsWindow()
         {
             var averager = new Averager(4);
             averager.Add(8);
-            Assert.Equal(2, averager.GetAverage());
+            Assert.Equal(8, averager.GetAverage());
 
             foreach (var value in new float[] { 1, 2, 3, 4, 5 })
                 averager.Add(value);
