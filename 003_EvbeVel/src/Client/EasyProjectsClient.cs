@@ -209,7 +209,7 @@ namespace EvbeVel.Client
                 try
                 {
                     var request = WebRequest.CreateDefault(new Uri(client2.BaseAddress, "LoginPage.aspx"));
-                    request.GetResponse();
+                    request.GetResponse().Close();
                     _logger.Debug("Account warmed");
                     TryConnectInternal(client2);
                     client._handler.SetAuthCookie();
@@ -233,6 +233,7 @@ namespace EvbeVel.Client
                 try
                 {
                     TryConnectInternal(client2);
+                    client._handler.SetAuthCookie();
                 }
                 catch (ObjectNotFoundException ex)
                 {
