@@ -107,8 +107,9 @@ namespace Evtalix.QuickBooks.App.ViewModels
             // is attached elsewhere.
             this.UpdateCommand = new ReactiveCommand();
 
-            // ObservableForProperty reports only later changes, not the current value, so an
-            // update already flagged before this point leaves the button hidden.
+            // ObservableForProperty reports only later changes, not the current value, so the
+            // current value is taken first: an update flagged before this point shows the button.
+            ShowUpdateButton = this._softwareService.UpdateAvailable;
             this._softwareService
                 .ObservableForProperty(o => o.UpdateAvailable)
                 .Value().BindTo(this, vm => vm.ShowUpdateButton);

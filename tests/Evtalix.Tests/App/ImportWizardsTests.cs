@@ -156,6 +156,25 @@ namespace Evtalix.Tests.App
             AssertNothingImported();
         }
 
+        [Theory]
+        [InlineData(typeof(GoToUsers))]
+        [InlineData(typeof(GoToCustomers))]
+        public void AServerThatIsDownIsNotifiedAndNextStillSaysWhy(Type tile)
+        {
+            var shell = AppTestHost.OpenImportStep(new TestLicense { IsTrial = true }, tile, _host.Server.Dispose);
+            var users = tile == typeof(GoToUsers);
+            var step = users ? (StepViewModelBase)shell.Users.EPUsersStepViewModel : shell.Customers.EPUsersStepViewModel;
+            var notifications = users ? shell.Users.NotificationsViewModel : shell.Customers.NotificationsViewModel;
+
+            AppTestHost.WaitFor(() => notifications.Notifications.Any() && !step.BusyWatcher.IsBusy);
+            Assert.Null(users ? (object)shell.Users.EPUsersStepViewModel.UsersData : shell.Customers.EPUsersStepViewModel.CustomersData);
+
+            // Next on the step that has no rows reports the server again, not a missing list
+            step.NextCommand.Execute(null);
+            AppTestHost.WaitFor(() => notifications.Notifications.Count == 2);
+            Assert.Equal(notifications.Notifications[0], notifications.Notifications[1]);
+        }
+
         private void AssertNothingImported()
         {
             using (var company = Company())

@@ -149,6 +149,13 @@ namespace Evtalix.Tests.App
 
             AppTestHost.WaitFor(() => _wizard.NotificationsViewModel.Notifications.Any() && !tree.BusyWatcher.IsBusy);
             Assert.Null(tree.TaskTreeRoots);
+
+            // a new range reloads, and its failure is notified too
+            _wizard.NotificationsViewModel.Clear();
+            tree.FromDate = new DateTime(2024, 4, 1);
+            tree.ToDate = new DateTime(2024, 4, 12);
+            tree.SelectedDateRange = DateRangeType.Custom;
+            AppTestHost.WaitFor(() => _wizard.NotificationsViewModel.Notifications.Any() && !tree.BusyWatcher.IsBusy);
         }
     }
 }

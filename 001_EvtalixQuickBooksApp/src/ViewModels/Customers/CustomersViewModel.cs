@@ -95,7 +95,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
             // conductor never sits with an inactive current item.
             if (item == ActiveItem)
             {
-                ChangeActiveItem(DetermineNextItemToActivate(Items, Items.IndexOf(item)), true);
+                ChangeActiveItem(DetermineNextItemToActivate(Items, Items.IndexOf(item)), false);
             }
         }
 

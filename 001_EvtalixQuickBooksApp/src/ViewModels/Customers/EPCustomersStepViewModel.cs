@@ -36,6 +36,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
         private readonly IMessageService _messageService;
         private readonly IEventAggregator _eventAggregator;
         private readonly ILicenseService _licenseService;
+        private ReactiveAsyncCommand _loadCommand;
         /// <summary>
         /// Replaced wholesale on each activation; the setter skips notification when the same
         /// instance is assigned again.
@@ -200,9 +201,9 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
 
             NextCommand.RegisterAsyncAction(o =>
             {
-                // Snapshot the rows before Unbind clears CustomersData, because the background
-                // import reads this copy.
-                var qbCustomersDataResult = CustomersData.ToList();
+                // Snapshot the rows (none while they are not loaded) before Unbind clears
+                // CustomersData, because the background import reads this copy.
+                var qbCustomersDataResult = CustomersData?.ToList() ?? new List<CustomerDataModel>();
                 this.Unbind();
 
                 // Runs off the dispatcher; what it throws reaches the notifications via ThrownExceptions.
@@ -270,6 +271,11 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
                 }
             });
 
+            // Loading is this command's action, so what it throws reaches the notifications too.
+            _loadCommand = new ReactiveAsyncCommand();
+            this.Notificator.RegisterCommand(_loadCommand);
+            _loadCommand.RegisterAsyncAction(o => this.BindCustomersData());
+
             // A null value (mixed rows) is ignored by SelectAll, so setting the indeterminate
             // state never changes the rows.
             this.ObservableForProperty(vm => vm.AllIsSelected).ObserveOnDispatcher().Subscribe(b =>
@@ -284,7 +290,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
 
             // Loading runs off the UI thread; the busy ticket inside BindCustomersData keeps Next
             // disabled until it finishes.
-            Observable.Start(() => this.BindCustomersData());
+            _loadCommand.Execute(null);
         }
 
         protected override void OnDeactivate(bool close)
@@ -302,14 +308,15 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
                 this._connection.Connect();
 
                 // GetCustomers is called here and again below, once for Customers and once for the
-                // rows.
-                this.Customers = this._connection.Users.GetCustomers().CreateCollection();
+                // rows; each is read whole before its collection is made, so a failed read ends the
+                // load here, and the rows are all there when the busy ticket is released.
+                this.Customers = this._connection.Users.GetCustomers().ToList().Wait().ToObservable().CreateCollection();
 
                 // QBCustomers has to be set before the rows are built, because GetMappingCustomer
                 // searches it.
                 this.QBCustomers = this._qbSession.CustomerJobsService.GetCustomers().OrderBy(x => x.Name).ToList();
 
-                this.CustomersData = this._connection.Users.GetCustomers().Select(customer => new CustomerDataModel
+                this.CustomersData = this._connection.Users.GetCustomers().ToList().Wait().ToObservable().Select(customer => new CustomerDataModel
                 {
                     CustomerId = customer.Id,
                     CustomerName = customer.Name,

@@ -47,6 +47,8 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
         private DateTime? _fromDate;
         private DateTime? _toDate;
         private ReactiveAsyncCommand _refreshCommand;
+        private ReactiveAsyncCommand _bindCommand;
+        private readonly object _loadSync = new object();
         private bool? _allIsSelected;
 
         #region Public Properties
@@ -278,7 +280,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
             this.ObservableForProperty(vm => vm.SelectedDateRange)
                 .Where(x => (x.Value != DateRangeType.Custom) || (ToDate != null && FromDate != null))
                 .ObserveOn(TaskPoolScheduler.Default)
-                .Subscribe(b => BindTimeEntryData());
+                .Subscribe(b => _bindCommand.Execute(null));
 
             // A date edit reloads only in Custom mode and only once the other date is also set. In
             // the preset ranges, From and To are not used to pick dates.
@@ -286,17 +288,17 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
                 .Where(x => SelectedDateRange == DateRangeType.Custom)
                 .Where(x => ToDate != null)
                 .ObserveOn(TaskPoolScheduler.Default)
-                .Subscribe(b => BindTimeEntryData());
+                .Subscribe(b => _bindCommand.Execute(null));
 
             this.ObservableForProperty(vm => vm.ToDate)
                 .Where(x => SelectedDateRange == DateRangeType.Custom)
                 .Where(x => FromDate != null)
                 .ObserveOn(TaskPoolScheduler.Default)
-                .Subscribe(b => BindTimeEntryData());
+                .Subscribe(b => _bindCommand.Execute(null));
 
             this.ObservableForProperty(vm => vm.SelectedUser)
                 .ObserveOn(TaskPoolScheduler.Default)
-                .Subscribe(b => BindTimeEntryData());
+                .Subscribe(b => _bindCommand.Execute(null));
 
 
             this.ObservableForProperty(vm => vm.AllIsSelected)
@@ -311,7 +313,14 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 
             RefreshCommand = new ReactiveAsyncCommand(BusyWatcher.ObservableForProperty(p => p.IsBusy).Value().Select(v => !v));
             Notificator.RegisterCommand(RefreshCommand);
-            RefreshCommand.RegisterAsyncAction(o => RefreshAllData()); 
+            RefreshCommand.RegisterAsyncAction(o => { lock (_loadSync) RefreshAllData(); });
+
+            // A change of range or user reloads as this command's action, so what the load throws
+            // reaches the notifications; one load runs at a time, so none clears the lists
+            // another is reading.
+            _bindCommand = new ReactiveAsyncCommand();
+            Notificator.RegisterCommand(_bindCommand);
+            _bindCommand.RegisterAsyncAction(o => { lock (_loadSync) BindTimeEntryData(); });
         }
 
         protected override void OnActivate()

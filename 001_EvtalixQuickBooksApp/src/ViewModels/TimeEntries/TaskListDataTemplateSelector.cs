@@ -19,11 +19,11 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
         [return: AllowNull]
         public override DataTemplate SelectTemplate([AllowNull] object item, [AllowNull] DependencyObject container)
         {
-            if (item == null) { throw new ArgumentNullException("item", "[NullGuard] item is null."); }
-            if (container == null) { throw new ArgumentNullException("container", "[NullGuard] container is null."); }
+            if (item == null) { return null; }
+            if (container == null) { return null; }
 
-            // A container that is not a FrameworkElement, or an item that is not grid cell data,
-            // gets no template.
+            // No item or container, a container that is not a FrameworkElement, or an item that is
+            // not grid cell data, gets no template.
             var element = container as FrameworkElement;
             var cell = item as EditGridCellData;
 

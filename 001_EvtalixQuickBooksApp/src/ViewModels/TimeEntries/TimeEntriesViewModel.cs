@@ -211,7 +211,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 			{
 				// When the active step is removed, the conductor picks a neighbour by its index.
 				// For example, deactivating the preview at index 3 moves to a step next to it.
-				ChangeActiveItem(DetermineNextItemToActivate(Items, Items.IndexOf(item)), true);
+				ChangeActiveItem(DetermineNextItemToActivate(Items, Items.IndexOf(item)), false);
 			}
 		}
 

@@ -33,6 +33,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
         private readonly IMessageService _messageService;
         private readonly IEventAggregator _eventAggregator;
         private readonly ILicenseService _licenseService;
+        private ReactiveAsyncCommand _loadCommand;
         private ReactiveCollection<User> users;
 
         /// <summary>
@@ -192,10 +193,10 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
             // parallel import while loading or importing holds a ticket.
             NextCommand.RegisterAsyncAction(o =>
                                   {
-                                      // The list is copied before Unbind clears UsersData, so the
-                                      // background work below still sees the operator's ticks
-                                      // after the grid is emptied.
-                                      var qbUsersDataResult = UsersData.ToList();
+                                      // The list (empty while it is not loaded) is copied before
+                                      // Unbind clears UsersData, so the background work below still
+                                      // sees the operator's ticks after the grid is emptied.
+                                      var qbUsersDataResult = UsersData?.ToList() ?? new List<UserDataModel>();
 
                                       Unbind();
 
@@ -263,6 +264,11 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
                                                        }
                                   });
 
+            // Loading is this command's action, so what it throws reaches the notifications too.
+            _loadCommand = new ReactiveAsyncCommand();
+            Notificator.RegisterCommand(_loadCommand);
+            _loadCommand.RegisterAsyncAction(o => BindUsersData());
+
             // The header checkbox value is applied on the dispatcher; a null (mixed) value leaves
             // individual ticks untouched.
             this.ObservableForProperty(vm => vm.AllIsSelected)
@@ -279,7 +285,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
 
             // Loading runs in the background each time the step is activated, rebuilding the list
             // and resetting every row to checked.
-            Observable.Start(BindUsersData);
+            _loadCommand.Execute(null);
         }
 
         protected override void OnDeactivate(bool close)
@@ -295,14 +301,16 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
             {
                 _connection.Connect();
                 // Users and UsersData each call All() separately, so the remote user list is
-                // requested twice.
-                Users = _connection.Users.All().CreateCollection();
+                // requested twice; each is read whole before its collection is made, so a failed
+                // read or role lookup ends the load here, and the rows are all there when the busy
+                // ticket is released.
+                Users = _connection.Users.All().ToList().Wait().ToObservable().CreateCollection();
 
                 // Roles are fetched once up front; Single below throws if a user's role id has no
                 // match or appears more than once.
                 var roles = _connection.Users.GetRoles().ToList().Wait();
                 QBEmployees = _qbSession.EmployeeService.GetAll();
-                UsersData = _connection.Users.All()
+                UsersData = _connection.Users.All().ToList().Wait().ToObservable()
                     .Select(user => new UserDataModel
                                     {
                                         UserId = user.Id,

@@ -74,7 +74,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
             base.DeactivateItem(item, false);
             if (item == ActiveItem)
             {
-                ChangeActiveItem(DetermineNextItemToActivate(Items, Items.IndexOf(item)), true);
+                ChangeActiveItem(DetermineNextItemToActivate(Items, Items.IndexOf(item)), false);
             }
         }
 
