@@ -307,16 +307,17 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
             {
                 this._connection.Connect();
 
-                // GetCustomers is called here and again below, once for Customers and once for the
-                // rows; each is read whole before its collection is made, so a failed read ends the
-                // load here, and the rows are all there when the busy ticket is released.
-                this.Customers = this._connection.Users.GetCustomers().ToList().Wait().ToObservable().CreateCollection();
+                // The customers are read once and whole, for Customers and for the rows, so a failed
+                // read ends the load here, and the rows are all there when the busy ticket is
+                // released.
+                var epCustomers = this._connection.Users.GetCustomers().ToList().Wait();
+                this.Customers = epCustomers.ToObservable().CreateCollection();
 
                 // QBCustomers has to be set before the rows are built, because GetMappingCustomer
                 // searches it.
                 this.QBCustomers = this._qbSession.CustomerJobsService.GetCustomers().OrderBy(x => x.Name).ToList();
 
-                this.CustomersData = this._connection.Users.GetCustomers().ToList().Wait().ToObservable().Select(customer => new CustomerDataModel
+                this.CustomersData = epCustomers.ToObservable().Select(customer => new CustomerDataModel
                 {
                     CustomerId = customer.Id,
                     CustomerName = customer.Name,

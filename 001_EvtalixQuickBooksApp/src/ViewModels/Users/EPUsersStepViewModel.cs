@@ -300,17 +300,17 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
             using (BusyWatcher.GetTicket())
             {
                 _connection.Connect();
-                // Users and UsersData each call All() separately, so the remote user list is
-                // requested twice; each is read whole before its collection is made, so a failed
-                // read or role lookup ends the load here, and the rows are all there when the busy
+                // The users are read once and whole, for Users and for UsersData, so a failed read
+                // or role lookup ends the load here, and the rows are all there when the busy
                 // ticket is released.
-                Users = _connection.Users.All().ToList().Wait().ToObservable().CreateCollection();
+                var allUsers = _connection.Users.All().ToList().Wait();
+                Users = allUsers.ToObservable().CreateCollection();
 
                 // Roles are fetched once up front; Single below throws if a user's role id has no
                 // match or appears more than once.
                 var roles = _connection.Users.GetRoles().ToList().Wait();
                 QBEmployees = _qbSession.EmployeeService.GetAll();
-                UsersData = _connection.Users.All().ToList().Wait().ToObservable()
+                UsersData = allUsers.ToObservable()
                     .Select(user => new UserDataModel
                                     {
                                         UserId = user.Id,
