@@ -1,4 +1,4 @@
-// Stands in for the QBFC12 interop interfaces that 002_EvtalixQuickBooksServices/src/QBFC12Lib does not
+// Stands in for the QBFC12 interop interfaces that Evtalix.QuickBooks.Services/src/QBFC12Lib does not
 // declare: only the members the services call. They are implemented by the in-memory QBSessionManager.
 using System;
 

@@ -1,5 +1,5 @@
 // Stands in for System.Runtime.InteropServices.TypeIdentifierAttribute inside the QBFC12Lib namespace only,
-// so that the interop files compiled here (../../002_EvtalixQuickBooksServices/src/QBFC12Lib) become ordinary
+// so that the interop files compiled here (../../Evtalix.QuickBooks.Services/src/QBFC12Lib) become ordinary
 // types of this assembly: with the real attribute C# takes them for embedded (NoPIA) local types, which no
 // other assembly can use.
 using System;
