@@ -7,7 +7,7 @@ namespace PullingView
     {
         public static double Alpha(double rope_height, double anchtree_level, double anchtree_distance)
         {
-            return Math.Atan((System.Convert.ToDouble(rope_height) - System.Convert.ToDouble(anchtree_level)) / System.Convert.ToDouble(anchtree_distance));
+            return Math.Atan((rope_height - anchtree_level) / anchtree_distance);
         }
 
         public static double RadToDeg(double rad)
@@ -24,13 +24,13 @@ namespace PullingView
 
         public static double M_max(double fmax, double rope_height, double alpha)
         {
-            return fmax * System.Convert.ToDouble(rope_height) * Math.Cos(alpha);
+            return fmax * rope_height * Math.Cos(alpha);
         }
 
-        public static double M_wind(double crownarea, double windspeed, double drugfactor, double crown_center_height)
+        public static double M_wind(double crownarea, double windspeed, double dragfactor, double crown_center_height)
         {
             double rho = 1.2;
-            return crownarea * (rho / 2) * windspeed * windspeed * drugfactor * crown_center_height;
+            return crownarea * (rho / 2) * windspeed * windspeed * dragfactor * crown_center_height;
         }
 
         public static double SF(double mmax, double mwind)
