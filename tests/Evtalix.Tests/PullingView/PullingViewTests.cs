@@ -28,7 +28,7 @@ namespace Evtalix.Tests.PullingView
         {
             var fmax = Util.KgToN(1000) + 50 * 120;
             var readings = new[] { 200f, 400f, 600f, 800f, 1000f }
-                .Select(kg => Tuple.Create(kg, (float)CalcUtil.CalcPhi(kg * 9.80665, fmax)))
+                .Select(kg => Tuple.Create(kg, (float)CalcUtil.CalcPhi(Util.KgToN(kg), fmax)))
                 .ToList();
 
             Assert.Equal(fmax, CalcUtil.fmax(readings), 6);
