@@ -91,10 +91,9 @@ namespace EvbeVel.Client.Http.EntityClient
             if(id == null) throw new ArgumentNullException("id");
             if(entity == null) throw new ArgumentNullException("entity");
             var uri = new Uri(BaseAddress, resourcePath + "/" + id);
-            var httpContent = GetObjectContent(uri, entity);
 
             // The response body is ignored, and the stream yields one Unit per completed response.
-            return Http.Put(uri, httpContent)
+            return Http.Put(uri, GetObjectContent(uri, entity))
                 .Select(message => new Unit());
         }
 
