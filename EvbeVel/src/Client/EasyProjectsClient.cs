@@ -182,15 +182,15 @@ namespace EvbeVel.Client
             if (client == null)
                 throw new ArgumentNullException("client");
             _logger.Info("Method: 'Void TryConnect(EasyProjectsClient)'. Line: ~248. Connecting to EasyProjects...");
-            using (var client2 = new EasyProjectsClient(client._settings))
+            using (var probeClient = new EasyProjectsClient(client._settings))
             {
-                client2._isConnected = true;
+                probeClient._isConnected = true;
                 try
                 {
-                    _logger.Debug("Trying connect to {0}", client2.BaseAddress.AbsoluteUri);
-                    _logger.Trace("BaseAddress: {0}", client2.BaseAddress);
-                    _logger.Trace("ResourcePath: {0}", client2.Client.ResourcePath);
-                    TryConnectInternal(client2);
+                    _logger.Debug("Trying connect to {0}", probeClient.BaseAddress.AbsoluteUri);
+                    _logger.Trace("BaseAddress: {0}", probeClient.BaseAddress);
+                    _logger.Trace("ResourcePath: {0}", probeClient.Client.ResourcePath);
+                    TryConnectInternal(probeClient);
                     client._handler.SetAuthCookie();
                     return;
                 }
@@ -198,9 +198,9 @@ namespace EvbeVel.Client
                 {
                     _logger.Debug("404: Trying rest.ashx.");
                     client.ResourcePath = "rest.ashx/v1/";
-                    client2.ResourcePath = "rest.ashx/v1/";
-                    _logger.Trace("BaseAddress: {0}", client2.BaseAddress);
-                    _logger.Trace("ResourcePath: {0}", client2.Client.ResourcePath);
+                    probeClient.ResourcePath = "rest.ashx/v1/";
+                    _logger.Trace("BaseAddress: {0}", probeClient.BaseAddress);
+                    _logger.Trace("ResourcePath: {0}", probeClient.Client.ResourcePath);
                 }
                 catch (InternalServerErrorException ex)
                 {
@@ -208,31 +208,31 @@ namespace EvbeVel.Client
                 }
                 try
                 {
-                    var request = WebRequest.CreateDefault(new Uri(client2.BaseAddress, "LoginPage.aspx"));
+                    var request = WebRequest.CreateDefault(new Uri(probeClient.BaseAddress, "LoginPage.aspx"));
                     request.GetResponse().Close();
                     _logger.Debug("Account warmed");
-                    TryConnectInternal(client2);
+                    TryConnectInternal(probeClient);
                     client._handler.SetAuthCookie();
                 }
                 catch (ObjectNotFoundException ex)
                 {
                     _logger.Debug("404: Trying rest.ashx.");
                     client.ResourcePath = "rest.ashx/v1/";
-                    client2.ResourcePath = "rest.ashx/v1/";
-                    _logger.Trace("BaseAddress: {0}", client2.BaseAddress);
-                    _logger.Trace("ResourcePath: {0}", client2.Client.ResourcePath);
+                    probeClient.ResourcePath = "rest.ashx/v1/";
+                    _logger.Trace("BaseAddress: {0}", probeClient.BaseAddress);
+                    _logger.Trace("ResourcePath: {0}", probeClient.Client.ResourcePath);
                 }
                 catch (InternalServerErrorException ex)
                 {
                     _logger.Debug("500: Trying rest.ashx.");
                     client.ResourcePath = "rest.ashx/v1/";
-                    client2.ResourcePath = "rest.ashx/v1/";
-                    _logger.Trace("BaseAddress: {0}", client2.BaseAddress);
-                    _logger.Trace("ResourcePath: {0}", client2.Client.ResourcePath);
+                    probeClient.ResourcePath = "rest.ashx/v1/";
+                    _logger.Trace("BaseAddress: {0}", probeClient.BaseAddress);
+                    _logger.Trace("ResourcePath: {0}", probeClient.Client.ResourcePath);
                 }
                 try
                 {
-                    TryConnectInternal(client2);
+                    TryConnectInternal(probeClient);
                     client._handler.SetAuthCookie();
                 }
                 catch (ObjectNotFoundException ex)
@@ -246,20 +246,20 @@ namespace EvbeVel.Client
             }
         }
 
-        private static void TryConnectInternal(EasyProjectsClient client2)
+        private static void TryConnectInternal(EasyProjectsClient client)
         {
             try
             { 
-                client2._handler.SetAuthCookie();
-                Task<HttpResponseMessage> task = client2.Client.PostRawAsync(new TryConnect(), null);
+                client._handler.SetAuthCookie();
+                Task<HttpResponseMessage> task = client.Client.PostRawAsync(new TryConnect(), null);
                 try
                 { 
                     task.Wait();
                     if (task.Result.IsSuccessStatusCode)
                     {
-                        var user = client2.GetAsync<CurrentUser>().Single();
+                        var user = client.GetAsync<CurrentUser>().Single();
                         var laRole =
-                            client2.Query<Role>()
+                            client.Query<Role>()
                                 .Where(r => r.InternalRoleID == (int)RoleInternalType.LimitedAccessUser)
                                 .ToList()
                                 .SingleOrDefault();
