@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace Evtalix.QuickBooks.Services.Model
 {
-    public static class QBObjectExtesnsion
+    public static class QBObjectExtension
     {
         /// <summary>
         /// Get default reason of an QBObject status
