@@ -93,8 +93,7 @@ namespace Evtalix.QuickBooks.Services
                 // Invoke throws, which is logged and rethrown.
                 var methods = typeof(IMsgSetRequest).GetMethods();
                 var methodInfo = methods.FirstOrDefault((System.Reflection.MethodInfo m) => m.ReturnType == typeof(T));
-                var t2 = (T)((object)methodInfo.Invoke(requestMsgSet, null));
-                t = t2;
+                t = (T)methodInfo.Invoke(requestMsgSet, null);
             }
             catch (Exception ex)
             {

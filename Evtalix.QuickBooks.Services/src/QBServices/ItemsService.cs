@@ -115,7 +115,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             var items = new List<IQBItem>();
             // A response whose Detail is not an item list (for example an empty result) yields an
             // empty list rather than an error.
-            if (!((object)response.Detail is IORItemRetList itemsResponse)) return items;
+            if (!(response.Detail is IORItemRetList itemsResponse)) return items;
 
             for (var i = 0; i < itemsResponse.Count; i++)
             {
@@ -185,10 +185,10 @@ namespace Evtalix.QuickBooks.Services.QBServices
 
         public override void SetListFilter<T>(ref T query)
         {
-            if ((object)query == null) throw new ArgumentNullException(nameof(query), "[NullGuard] query is null.");
+            if (query == null) throw new ArgumentNullException(nameof(query), "[NullGuard] query is null.");
             // "All" includes inactive items; without it an inactive item would be missed by
             // GetItem and a duplicate add attempted.
-            if ((object)query is IItemQuery q) q.ORListQuery.ListFilter.ActiveStatus.SetAsString("All");
+            if (query is IItemQuery q) q.ORListQuery.ListFilter.ActiveStatus.SetAsString("All");
         }
         #endregion
 
