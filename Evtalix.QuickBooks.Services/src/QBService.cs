@@ -49,8 +49,7 @@ namespace Evtalix.QuickBooks.Services
             try
             {
                 var iMsgSetRequest = this.BuildGetListRequest<T>(this, select);
-                var response = this.Session.DoRequest(ref iMsgSetRequest);
-                return response;
+                return this.Session.DoRequest(ref iMsgSetRequest);
             }
             catch (Exception ex)
             {
@@ -105,14 +104,13 @@ namespace Evtalix.QuickBooks.Services
                     AnotarLogger.ErrorException(text, ex);
                 throw;
             }
-            T result = t;
             // A method that matched but returned null still ends in an exception, so callers never
             // receive a null query.
-            if (result == null)
+            if (t == null)
             {
                 throw new InvalidOperationException("[NullGuard] Return value of method 'T Evtalix.QuickBooks.Services.QBService::AppendQuery(QBFC12Lib.IMsgSetRequest&)' is null.");
             }
-            return result;
+            return t;
         }
         private IMsgSetRequest BuildGetCountRequest<T>(IQBService service)
         {

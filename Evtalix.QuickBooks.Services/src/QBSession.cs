@@ -680,10 +680,9 @@ namespace Evtalix.QuickBooks.Services
                 // BeginSession.
                 EndSession();
 
-                var reuslt = version;
                 watch.Stop();
                 Debug.WriteLine("QBSession.getBackendSdkVersion " + watch.ElapsedMilliseconds + "ms");
-                return reuslt;
+                return version;
             }
             catch (Exception ex)
             {
@@ -716,8 +715,7 @@ namespace Evtalix.QuickBooks.Services
                     throw new QBException("Unable to create a MessageSet");
                 }
 
-                var result = msgSetRequest;
-                return result;
+                return msgSetRequest;
             }
             catch(Exception ex)
             {
@@ -769,8 +767,7 @@ namespace Evtalix.QuickBooks.Services
                     throw new QBException("Null IMsgSetResponse detected!");
                 }
 
-                var result = _queryResponse.ResponseList;
-                return result;
+                return _queryResponse.ResponseList;
             }
             catch (Exception ex)
             {
@@ -788,8 +785,7 @@ namespace Evtalix.QuickBooks.Services
         {
             try
             {
-                var result = getResponseList().Count;
-                return result;
+                return getResponseList().Count;
             }
             catch (Exception ex)
             {
@@ -821,8 +817,7 @@ namespace Evtalix.QuickBooks.Services
                     throw new Exception("Detected a problem trying to obtain the response object");
                 }
 
-                var result = getResponseList().GetAt(index).Detail;
-                return result;
+                return getResponseList().GetAt(index).Detail;
             }
             catch (Exception ex)
             {

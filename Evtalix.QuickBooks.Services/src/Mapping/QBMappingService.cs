@@ -39,8 +39,7 @@ namespace Evtalix.QuickBooks.Services.Mapping
         {
             get
             {
-                IList<MappingItem> returnValue = _mappingItems.Value;
-                return returnValue ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Mapping.MappingItem> Evtalix.QuickBooks.Services.Mapping.QBMappingService::MappingItems()' is null.");
+                return _mappingItems.Value ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Mapping.MappingItem> Evtalix.QuickBooks.Services.Mapping.QBMappingService::MappingItems()' is null.");
             }
         }
 
@@ -164,8 +163,7 @@ namespace Evtalix.QuickBooks.Services.Mapping
 
         public MappingItem GetMappingItem(MappingItemObjectType type, int key)
         {
-            var result = MappingItems.SingleOrDefault(m => m.Type == type && m.Key == key);
-            return result ?? null;
+            return MappingItems.SingleOrDefault(m => m.Type == type && m.Key == key);
         }
 
         public virtual void Add(IEntity entity, string value)
@@ -200,8 +198,7 @@ namespace Evtalix.QuickBooks.Services.Mapping
         /// </summary>
         public MappingItem GetDefaultMappingItem(MappingItemObjectType type)
         {
-            var result = MappingItems.SingleOrDefault(m => m.Type == type && m.Key == 0);
-            return result ?? null;
+            return MappingItems.SingleOrDefault(m => m.Type == type && m.Key == 0);
         }
 
         public void Remove(IEntity entity)

@@ -45,8 +45,7 @@ namespace Evtalix.QuickBooks.Services.Model
             // returns null.
             get
             {
-                string returnValue = _fullName;
-                return returnValue ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String Evtalix.QuickBooks.Services.Model.QBObject::FullName()' is null.");
+                return _fullName ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String Evtalix.QuickBooks.Services.Model.QBObject::FullName()' is null.");
             }
             set
             {
@@ -97,8 +96,7 @@ namespace Evtalix.QuickBooks.Services.Model
             {
                 // This follows the runtime type, so subclasses get their own name without
                 // overriding.
-                string returnValue = GetType().Name.Replace("QB", "");
-                return returnValue ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String Evtalix.QuickBooks.Services.Model.QBObject::Type()' is null.");
+                return GetType().Name.Replace("QB", "") ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String Evtalix.QuickBooks.Services.Model.QBObject::Type()' is null.");
             }
         }
 
@@ -209,8 +207,7 @@ namespace Evtalix.QuickBooks.Services.Model
             // getter throws if an override returns null.
             get
             {
-                string returnValue = ToString();
-                return returnValue ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String Evtalix.QuickBooks.Services.Model.QBObject::ObjectName()' is null.");
+                return ToString() ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String Evtalix.QuickBooks.Services.Model.QBObject::ObjectName()' is null.");
             }
         }
 

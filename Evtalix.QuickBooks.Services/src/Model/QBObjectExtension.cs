@@ -46,8 +46,7 @@ namespace Evtalix.QuickBooks.Services.Model
         {
             // Replace runs before Trim, so a colon at either end is trimmed with the spaces, e.g.
             // " A:B: " gives "A B". A null name throws here.
-            string escaped = name.Replace(':',' ').Trim();
-            return escaped;
+            return name.Replace(':',' ').Trim();
         }
     }
 }

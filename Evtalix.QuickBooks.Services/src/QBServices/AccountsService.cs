@@ -30,8 +30,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             var response = GetDataList<IAccountQuery>("FullName", "Name", "ParentRef", "IsActive", "AccountType", "IsTaxAccount", "BankNumber",
                                                       "AccountNumber", "Desc", "Balance", "TotalBalance", "CurrencyRef", "ExternalGUID", "ListID",
                                                         "TimeCreated", "TimeModified");
-            IList<IQBAccount> result = GetItemsFromResponse(response);
-            return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBAccount> Evtalix.QuickBooks.Services.QBServices.AccountsService::GetAccounts()' is null.");
+            return GetItemsFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBAccount> Evtalix.QuickBooks.Services.QBServices.AccountsService::GetAccounts()' is null.");
         }
 
         public int GetCountOfAccounts()

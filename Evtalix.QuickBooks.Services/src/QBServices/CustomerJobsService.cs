@@ -30,8 +30,7 @@ namespace Evtalix.QuickBooks.Services.QBServices {
             // Customers are grouped by their exact, case-sensitive Name and the first of each
             // group is kept. The result is then sorted by Name, so jobs that share a customer name
             // collapse to one entry.
-            var list = this.GetCustomerJobsFromResponse(response).GroupBy(x => x.Name).Select(y => y.First()).OrderBy(c => c.Name).ToList();
-            return (list ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBCustomer> Evtalix.QuickBooks.Services.QBServices.CustomerJobsService::GetCustomers()' is null."));
+            return (this.GetCustomerJobsFromResponse(response).GroupBy(x => x.Name).Select(y => y.First()).OrderBy(c => c.Name).ToList() ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBCustomer> Evtalix.QuickBooks.Services.QBServices.CustomerJobsService::GetCustomers()' is null."));
         }
 
         public int GetCountOfCustomerJobs() {

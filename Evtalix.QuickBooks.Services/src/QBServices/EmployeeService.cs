@@ -41,8 +41,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                 "FirstName", "Name", "Email", "ExternalGUID", "ListID", "TimeCreated",
                 "TimeModified", "EmployeePayrollInfo", "EditSequence"
             });
-            var retList = GetEmployeesFromResponse(response);
-            return retList ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBEmployee> Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetEmployees()' is null.");
+            return GetEmployeesFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBEmployee> Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetEmployees()' is null.");
         }
 
         public IList<IQBVendor> GetVendors()
@@ -51,8 +50,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                 "FirstName", "Name", "Email", "ExternalGUID", "ListID", "TimeCreated",
                 "TimeModified", "EmployeePayrollInfo", "EditSequence"
             });
-            var retList = GetVendorsFromResponse(response);
-            return retList ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBVendor> Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetVendors()' is null.");
+            return GetVendorsFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBVendor> Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetVendors()' is null.");
         }
 
         public IList<IQBOtherName> GetOtherNames()
@@ -61,8 +59,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                 "FirstName", "Name", "Email", "ExternalGUID", "ListID", "TimeCreated",
                 "TimeModified", "EmployeePayrollInfo", "EditSequence"
             });
-            var retList = GetOtherNamesFromResponse(response);
-            return retList ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBOtherName> Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetOtherNames()' is null.");
+            return GetOtherNamesFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBOtherName> Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetOtherNames()' is null.");
         }
 
         public int GetCountOfEmployees()
@@ -228,8 +225,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             var e = GetEmployee(name);
             if(e.Status == QBObjectStatus.New)
                 Create(e);
-            var employee = e;
-            return employee ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBEmployee Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetOrCreateEmployee(System.String)' is null.");
+            return e ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBEmployee Evtalix.QuickBooks.Services.QBServices.EmployeeService::GetOrCreateEmployee(System.String)' is null.");
         }
 
         /// <summary>

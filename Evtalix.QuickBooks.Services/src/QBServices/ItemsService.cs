@@ -18,8 +18,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             // Only these fields are requested, so other item data stays unset on the returned
             // items.
             var response = this.GetDataList<IItemQuery>(new[] { "FullName", "Name", "ParentRef", "IsActive", "SalesOrPurchase", "ExternalGUID", "ListID", "TimeCreated", "TimeModified" });
-            var result = GetItemsFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBItem> Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItems()' is null.");
-            return result;
+            return GetItemsFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBItem> Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItems()' is null.");
         }
 
         public IQBItem GetItem(string itemFullName)
@@ -46,8 +45,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                 existing.Status = QBObjectStatus.Exists;
                 result = existing;
             }
-            result = result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItem(System.String)' is null.");
-            return result;
+            return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItem(System.String)' is null.");
         }
 
         public IQBItem GetOrCreateItem(string itemFullName)
@@ -55,8 +53,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             if (itemFullName == null) throw new ArgumentNullException(nameof(itemFullName), "[NullGuard] itemFullName is null.");
             // Only items not found in the session are passed on for creation; found ones are
             // returned as is.
-            var item = GetItem(itemFullName); var result = item.Status == QBObjectStatus.New ? CreateItem(item) : item; result = result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetOrCreateItem(System.String)' is null.");
-            return result;
+            var item = GetItem(itemFullName); var result = item.Status == QBObjectStatus.New ? CreateItem(item) : item; return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetOrCreateItem(System.String)' is null.");
         }
 
         public IQBItem CreateItem(IQBItem item)
@@ -104,8 +101,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                 result = item;
             }
 
-            result = result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::CreateItem(Evtalix.QuickBooks.Services.Model.IQBItem)' is null.");
-            return result;
+            return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::CreateItem(Evtalix.QuickBooks.Services.Model.IQBItem)' is null.");
         }
 
         #region Parse request service response

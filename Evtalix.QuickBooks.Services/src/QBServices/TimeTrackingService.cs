@@ -33,8 +33,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             });
             // The parse step always returns a list. When the response has no entries, that list is
             // empty rather than null.
-            var retList = GetTimeEntriesFromResponse(response);
-            return retList ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBTimeTracking> Evtalix.QuickBooks.Services.QBServices.TimeTrackingService::GetTimeEntries()' is null.");
+            return GetTimeEntriesFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBTimeTracking> Evtalix.QuickBooks.Services.QBServices.TimeTrackingService::GetTimeEntries()' is null.");
         }
 
         public int GetCountOfTimeEntries()
@@ -72,8 +71,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             };
             Create(timeTracking);
 
-            IQBTimeTracking createdTimeTracking = timeTracking;
-            return createdTimeTracking ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBTimeTracking Evtalix.QuickBooks.Services.QBServices.TimeTrackingService::CreateTimeTracking(Evtalix.QuickBooks.Services.Model.IQBEmployee,Evtalix.QuickBooks.Services.Model.IQBJob,Evtalix.QuickBooks.Services.Model.IQBItem,System.TimeSpan,System.String,System.Boolean)' is null.");
+            return timeTracking ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBTimeTracking Evtalix.QuickBooks.Services.QBServices.TimeTrackingService::CreateTimeTracking(Evtalix.QuickBooks.Services.Model.IQBEmployee,Evtalix.QuickBooks.Services.Model.IQBJob,Evtalix.QuickBooks.Services.Model.IQBItem,System.TimeSpan,System.String,System.Boolean)' is null.");
         }
 
         /// <summary>
