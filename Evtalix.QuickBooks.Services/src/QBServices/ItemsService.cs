@@ -64,12 +64,12 @@ namespace Evtalix.QuickBooks.Services.QBServices
             // calling this twice never adds twice.
             if (item.Status == QBObjectStatus.New || item.Status == QBObjectStatus.Undefined)
             {
-                EvaluationLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~63. QB CreateItem {0}", item.Name);
+                AnotarLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~63. QB CreateItem {0}", item.Name);
                 // Only service items can be added; any other kind comes back marked Canceled with
                 // no request sent.
                 if (item.ItemType != QBItemType.Service)
                 {
-                    EvaluationLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~68. QB CreateItem return Canceled");
+                    AnotarLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~68. QB CreateItem return Canceled");
                     item.Status = QBObjectStatus.Canceled;
                     result = item;
                 }
@@ -188,6 +188,6 @@ namespace Evtalix.QuickBooks.Services.QBServices
         }
         #endregion
 
-        static Logger EvaluationLogger = LogManager.GetLogger("Evtalix.QuickBooks.Services.QBServices.ItemsService");
+        static Logger AnotarLogger = LogManager.GetLogger("Evtalix.QuickBooks.Services.QBServices.ItemsService");
     }
 }
