@@ -14,9 +14,9 @@ namespace Evtalix.QuickBooks.Services.Model
         {
         }
 
-        public QBJob(bool visibleInProject)
+        public QBJob(bool isCustomerJob)
         {
-            IsCustomerJob = visibleInProject;
+            IsCustomerJob = isCustomerJob;
         }
 
         public string Name { get; set; }

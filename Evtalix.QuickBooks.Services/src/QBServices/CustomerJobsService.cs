@@ -315,7 +315,7 @@ namespace Evtalix.QuickBooks.Services.QBServices {
                 } else {
                     // A plain customer still gets a job with the customer's own name, marked
                     // Exists, so every listed entry carries a non-null Job.
-                    qbCustomer.Job = new QBJob(visibleInProject: true)
+                    qbCustomer.Job = new QBJob(isCustomerJob: true)
                     {
                         Name = qbCustomer.Name,
                         FullName = qbCustomer.Name,
