@@ -485,12 +485,11 @@ namespace Evtalix.QuickBooks.Services
 
                 // Only the first response in the set is checked and returned. Status codes 0 and 1
                 // pass; any other code throws with the SDK's status message.
-                var error = response.ResponseList.GetAt(0);
-                if (error.StatusCode != 0 &&
-                    error.StatusCode != 1) throw new Exception(error.StatusMessage);
+                var firstResponse = response.ResponseList.GetAt(0);
+                if (firstResponse.StatusCode != 0 &&
+                    firstResponse.StatusCode != 1) throw new Exception(firstResponse.StatusMessage);
 
-                var result = error;
-                return result;
+                return firstResponse;
             }
 
             catch (Exception ex)

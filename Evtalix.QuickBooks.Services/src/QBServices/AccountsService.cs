@@ -177,18 +177,18 @@ namespace Evtalix.QuickBooks.Services.QBServices
         public static AccountType ConvertAccountType(ENAccountType accountType)
         {
             var sAccountType = Enum.GetName(typeof(ENAccountType), accountType);
-            AccountType qbObjectStatus;
-            Enum.TryParse(sAccountType, out qbObjectStatus);
+            AccountType converted;
+            Enum.TryParse(sAccountType, out converted);
 
-            return qbObjectStatus;
+            return converted;
         }
         public static ENAccountType ConvertAccountType(AccountType accountType)
         {
             string sAccountType = Enum.GetName(typeof(AccountType), accountType);
-            ENAccountType qbObjectStatus;
-            Enum.TryParse(sAccountType, out qbObjectStatus);
+            ENAccountType converted;
+            Enum.TryParse(sAccountType, out converted);
 
-            return qbObjectStatus;
+            return converted;
         }
 
         private static Logger AnotarLogger = LogManager.GetLogger("Evtalix.QuickBooks.Services.QBServices.AccountsService");

@@ -45,10 +45,10 @@ namespace Evtalix.QuickBooks.Services.QBServices
         {
             if (task == null) throw new ArgumentNullException(nameof(task));
 
-            var _default = _qbMappingService.GetMappingItem(task);
-            if (_default != null)
+            var taskMapping = _qbMappingService.GetMappingItem(task);
+            if (taskMapping != null)
             {
-                return _default.Value;
+                return taskMapping.Value;
             }
 
             // Subtasks recurse through their parent, so a subtask "QA" under that task yields
@@ -149,13 +149,13 @@ namespace Evtalix.QuickBooks.Services.QBServices
 
             return users.Select(user =>
             {
-                var userId = _qbMappingService.GetMappingItemValue(user);
+                var mappedName = _qbMappingService.GetMappingItemValue(user);
 
-                var emp = Session.EmployeeService.GetEmployee(userId ?? user.Name.EscapeNameForQB());
+                var emp = Session.EmployeeService.GetEmployee(mappedName ?? user.Name.EscapeNameForQB());
 
                 // Stores the resolved full name on first sight, so a later rename in the source
                 // still maps to the same employee.
-                if (userId == null)
+                if (mappedName == null)
                 {
                     _qbMappingService.Add(user, emp.FullName);
                 }
@@ -190,11 +190,11 @@ namespace Evtalix.QuickBooks.Services.QBServices
 
             return customers.Select(customer =>
                                     {
-                                        var userId = _qbMappingService.GetMappingItemValue(customer);
+                                        var mappedName = _qbMappingService.GetMappingItemValue(customer);
 
-                                        var qbCustomerJob = Session.CustomerJobsService.GetCustomer(userId ?? customer.Name.EscapeNameForQB());
+                                        var qbCustomerJob = Session.CustomerJobsService.GetCustomer(mappedName ?? customer.Name.EscapeNameForQB());
 
-                                        if (userId == null)
+                                        if (mappedName == null)
                                         {
                                             _qbMappingService.Add(customer, qbCustomerJob.FullName);
                                         }
