@@ -164,7 +164,7 @@ namespace Evtalix.QuickBooks.Services.Model
             }
         }
 
-        #region [Ínotify property changed implementation]
+        #region [INotify property changed implementation]
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -180,6 +180,6 @@ namespace Evtalix.QuickBooks.Services.Model
             if (handler != null) handler(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        #endregion [Ínotify property changed implementation]
+        #endregion [INotify property changed implementation]
     }
 }
