@@ -160,11 +160,9 @@ namespace Evtalix.QuickBooks.Services
                 // skipped: the cast or reflection call throws and the error is logged and
                 // rethrown.
                 var iBSTRList = (IBSTRList)iTItemQuery.GetType().InvokeMember("IncludeRetElementList", System.Reflection.BindingFlags.GetProperty, null, iTItemQuery, null);
-                string[] array = includeReturnFields;
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < includeReturnFields.Length; i++)
                 {
-                    string value = array[i];
-                    iBSTRList.Add(value);
+                    iBSTRList.Add(includeReturnFields[i]);
                 }
                 return request;
             }
