@@ -49,8 +49,7 @@ namespace Evtalix.QuickBooks.Services
             try
             {
                 var iMsgSetRequest = this.BuildGetListRequest<T>(this, select);
-                var response = this.Session.DoRequest(ref iMsgSetRequest);
-                return response;
+                return this.Session.DoRequest(ref iMsgSetRequest);
             }
             catch (Exception ex)
             {
@@ -93,8 +92,7 @@ namespace Evtalix.QuickBooks.Services
                 // Invoke throws, which is logged and rethrown.
                 var methods = typeof(IMsgSetRequest).GetMethods();
                 var methodInfo = methods.FirstOrDefault((System.Reflection.MethodInfo m) => m.ReturnType == typeof(T));
-                var t2 = (T)((object)methodInfo.Invoke(requestMsgSet, null));
-                t = t2;
+                t = (T)methodInfo.Invoke(requestMsgSet, null);
             }
             catch (Exception ex)
             {
@@ -106,14 +104,13 @@ namespace Evtalix.QuickBooks.Services
                     AnotarLogger.ErrorException(text, ex);
                 throw;
             }
-            T result = t;
             // A method that matched but returned null still ends in an exception, so callers never
             // receive a null query.
-            if (result == null)
+            if (t == null)
             {
                 throw new InvalidOperationException("[NullGuard] Return value of method 'T Evtalix.QuickBooks.Services.QBService::AppendQuery(QBFC12Lib.IMsgSetRequest&)' is null.");
             }
-            return result;
+            return t;
         }
         private IMsgSetRequest BuildGetCountRequest<T>(IQBService service)
         {
@@ -163,11 +160,9 @@ namespace Evtalix.QuickBooks.Services
                 // skipped: the cast or reflection call throws and the error is logged and
                 // rethrown.
                 var iBSTRList = (IBSTRList)iTItemQuery.GetType().InvokeMember("IncludeRetElementList", System.Reflection.BindingFlags.GetProperty, null, iTItemQuery, null);
-                string[] array = includeReturnFields;
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < includeReturnFields.Length; i++)
                 {
-                    string value = array[i];
-                    iBSTRList.Add(value);
+                    iBSTRList.Add(includeReturnFields[i]);
                 }
                 return request;
             }

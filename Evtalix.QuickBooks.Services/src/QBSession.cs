@@ -485,12 +485,11 @@ namespace Evtalix.QuickBooks.Services
 
                 // Only the first response in the set is checked and returned. Status codes 0 and 1
                 // pass; any other code throws with the SDK's status message.
-                var error = response.ResponseList.GetAt(0);
-                if (error.StatusCode != 0 &&
-                    error.StatusCode != 1) throw new Exception(error.StatusMessage);
+                var firstResponse = response.ResponseList.GetAt(0);
+                if (firstResponse.StatusCode != 0 &&
+                    firstResponse.StatusCode != 1) throw new Exception(firstResponse.StatusMessage);
 
-                var result = error;
-                return result;
+                return firstResponse;
             }
 
             catch (Exception ex)
@@ -680,10 +679,9 @@ namespace Evtalix.QuickBooks.Services
                 // BeginSession.
                 EndSession();
 
-                var reuslt = version;
                 watch.Stop();
                 Debug.WriteLine("QBSession.getBackendSdkVersion " + watch.ElapsedMilliseconds + "ms");
-                return reuslt;
+                return version;
             }
             catch (Exception ex)
             {
@@ -716,8 +714,7 @@ namespace Evtalix.QuickBooks.Services
                     throw new QBException("Unable to create a MessageSet");
                 }
 
-                var result = msgSetRequest;
-                return result;
+                return msgSetRequest;
             }
             catch(Exception ex)
             {
@@ -769,8 +766,7 @@ namespace Evtalix.QuickBooks.Services
                     throw new QBException("Null IMsgSetResponse detected!");
                 }
 
-                var result = _queryResponse.ResponseList;
-                return result;
+                return _queryResponse.ResponseList;
             }
             catch (Exception ex)
             {
@@ -788,8 +784,7 @@ namespace Evtalix.QuickBooks.Services
         {
             try
             {
-                var result = getResponseList().Count;
-                return result;
+                return getResponseList().Count;
             }
             catch (Exception ex)
             {
@@ -821,8 +816,7 @@ namespace Evtalix.QuickBooks.Services
                     throw new Exception("Detected a problem trying to obtain the response object");
                 }
 
-                var result = getResponseList().GetAt(index).Detail;
-                return result;
+                return getResponseList().GetAt(index).Detail;
             }
             catch (Exception ex)
             {

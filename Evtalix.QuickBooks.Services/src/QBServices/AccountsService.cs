@@ -30,8 +30,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             var response = GetDataList<IAccountQuery>("FullName", "Name", "ParentRef", "IsActive", "AccountType", "IsTaxAccount", "BankNumber",
                                                       "AccountNumber", "Desc", "Balance", "TotalBalance", "CurrencyRef", "ExternalGUID", "ListID",
                                                         "TimeCreated", "TimeModified");
-            IList<IQBAccount> result = GetItemsFromResponse(response);
-            return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBAccount> Evtalix.QuickBooks.Services.QBServices.AccountsService::GetAccounts()' is null.");
+            return GetItemsFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBAccount> Evtalix.QuickBooks.Services.QBServices.AccountsService::GetAccounts()' is null.");
         }
 
         public int GetCountOfAccounts()
@@ -178,18 +177,18 @@ namespace Evtalix.QuickBooks.Services.QBServices
         public static AccountType ConvertAccountType(ENAccountType accountType)
         {
             var sAccountType = Enum.GetName(typeof(ENAccountType), accountType);
-            AccountType qbObjectStatus;
-            Enum.TryParse(sAccountType, out qbObjectStatus);
+            AccountType converted;
+            Enum.TryParse(sAccountType, out converted);
 
-            return qbObjectStatus;
+            return converted;
         }
         public static ENAccountType ConvertAccountType(AccountType accountType)
         {
             string sAccountType = Enum.GetName(typeof(AccountType), accountType);
-            ENAccountType qbObjectStatus;
-            Enum.TryParse(sAccountType, out qbObjectStatus);
+            ENAccountType converted;
+            Enum.TryParse(sAccountType, out converted);
 
-            return qbObjectStatus;
+            return converted;
         }
 
         private static Logger AnotarLogger = LogManager.GetLogger("Evtalix.QuickBooks.Services.QBServices.AccountsService");

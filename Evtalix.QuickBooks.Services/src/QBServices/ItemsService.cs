@@ -18,8 +18,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             // Only these fields are requested, so other item data stays unset on the returned
             // items.
             var response = this.GetDataList<IItemQuery>(new[] { "FullName", "Name", "ParentRef", "IsActive", "SalesOrPurchase", "ExternalGUID", "ListID", "TimeCreated", "TimeModified" });
-            var result = GetItemsFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBItem> Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItems()' is null.");
-            return result;
+            return GetItemsFromResponse(response) ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.Collections.Generic.IList`1<Evtalix.QuickBooks.Services.Model.IQBItem> Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItems()' is null.");
         }
 
         public IQBItem GetItem(string itemFullName)
@@ -46,8 +45,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                 existing.Status = QBObjectStatus.Exists;
                 result = existing;
             }
-            result = result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItem(System.String)' is null.");
-            return result;
+            return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetItem(System.String)' is null.");
         }
 
         public IQBItem GetOrCreateItem(string itemFullName)
@@ -55,8 +53,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             if (itemFullName == null) throw new ArgumentNullException(nameof(itemFullName), "[NullGuard] itemFullName is null.");
             // Only items not found in the session are passed on for creation; found ones are
             // returned as is.
-            var item = GetItem(itemFullName); var result = item.Status == QBObjectStatus.New ? CreateItem(item) : item; result = result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetOrCreateItem(System.String)' is null.");
-            return result;
+            var item = GetItem(itemFullName); var result = item.Status == QBObjectStatus.New ? CreateItem(item) : item; return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::GetOrCreateItem(System.String)' is null.");
         }
 
         public IQBItem CreateItem(IQBItem item)
@@ -67,12 +64,12 @@ namespace Evtalix.QuickBooks.Services.QBServices
             // calling this twice never adds twice.
             if (item.Status == QBObjectStatus.New || item.Status == QBObjectStatus.Undefined)
             {
-                EvaluationLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~63. QB CreateItem {0}", item.Name);
+                AnotarLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~63. QB CreateItem {0}", item.Name);
                 // Only service items can be added; any other kind comes back marked Canceled with
                 // no request sent.
                 if (item.ItemType != QBItemType.Service)
                 {
-                    EvaluationLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~68. QB CreateItem return Canceled");
+                    AnotarLogger.Debug("Method: 'IQBItem CreateItem(IQBItem)'. Line: ~68. QB CreateItem return Canceled");
                     item.Status = QBObjectStatus.Canceled;
                     result = item;
                 }
@@ -104,8 +101,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
                 result = item;
             }
 
-            result = result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::CreateItem(Evtalix.QuickBooks.Services.Model.IQBItem)' is null.");
-            return result;
+            return result ?? throw new InvalidOperationException("[NullGuard] Return value of method 'Evtalix.QuickBooks.Services.Model.IQBItem Evtalix.QuickBooks.Services.QBServices.ItemsService::CreateItem(Evtalix.QuickBooks.Services.Model.IQBItem)' is null.");
         }
 
         #region Parse request service response
@@ -115,7 +111,7 @@ namespace Evtalix.QuickBooks.Services.QBServices
             var items = new List<IQBItem>();
             // A response whose Detail is not an item list (for example an empty result) yields an
             // empty list rather than an error.
-            if (!((object)response.Detail is IORItemRetList itemsResponse)) return items;
+            if (!(response.Detail is IORItemRetList itemsResponse)) return items;
 
             for (var i = 0; i < itemsResponse.Count; i++)
             {
@@ -185,13 +181,13 @@ namespace Evtalix.QuickBooks.Services.QBServices
 
         public override void SetListFilter<T>(ref T query)
         {
-            if ((object)query == null) throw new ArgumentNullException(nameof(query), "[NullGuard] query is null.");
+            if (query == null) throw new ArgumentNullException(nameof(query), "[NullGuard] query is null.");
             // "All" includes inactive items; without it an inactive item would be missed by
             // GetItem and a duplicate add attempted.
-            if ((object)query is IItemQuery q) q.ORListQuery.ListFilter.ActiveStatus.SetAsString("All");
+            if (query is IItemQuery q) q.ORListQuery.ListFilter.ActiveStatus.SetAsString("All");
         }
         #endregion
 
-        static Logger EvaluationLogger = LogManager.GetLogger("Evtalix.QuickBooks.Services.QBServices.ItemsService");
+        static Logger AnotarLogger = LogManager.GetLogger("Evtalix.QuickBooks.Services.QBServices.ItemsService");
     }
 }
