@@ -60,7 +60,7 @@ namespace Evtalix.QuickBooks.App
             {
                 EPConnectionViewModel = new EPConnectionViewModel(connection, events, settingsManager),
                 QBConnectionViewModel = new QBConnectionViewModel(qbSession, events, qbSettingsManager),
-                EPUsersStepViewModel = new EPCustomersStepViewModel(connection, qbSession, messageService, events, licenseService),
+                EPCustomersStepViewModel = new EPCustomersStepViewModel(connection, qbSession, messageService, events, licenseService),
                 FinishStepViewModel = new ViewModels.Customers.FinishStepViewModel(events, qbSession),
                 NotificationsViewModel = new NotificationsViewModel()
             };

@@ -46,7 +46,7 @@ namespace Evtalix.Tests.App
 
         private static EPCustomersStepViewModel LoadedCustomersStep(ShellViewModel shell)
         {
-            var step = shell.Customers.EPUsersStepViewModel;
+            var step = shell.Customers.EPCustomersStepViewModel;
             AppTestHost.WaitFor(() => step.CustomersData?.Count == 3 && !step.BusyWatcher.IsBusy);
             return step;
         }
@@ -139,7 +139,7 @@ namespace Evtalix.Tests.App
             {
                 row.Checked = false;
             }
-            Assert.Equal(Resources.EPCustomersStepView_NoSelectedCustomers, NextFails(shell.Customers.EPUsersStepViewModel, shell.Customers.NotificationsViewModel));
+            Assert.Equal(Resources.EPCustomersStepView_NoSelectedCustomers, NextFails(shell.Customers.EPCustomersStepViewModel, shell.Customers.NotificationsViewModel));
             AssertNothingImported();
         }
 
@@ -163,11 +163,11 @@ namespace Evtalix.Tests.App
         {
             var shell = AppTestHost.OpenImportStep(new TestLicense { IsTrial = true }, tile, _host.Server.Dispose);
             var users = tile == typeof(GoToUsers);
-            var step = users ? (StepViewModelBase)shell.Users.EPUsersStepViewModel : shell.Customers.EPUsersStepViewModel;
+            var step = users ? (StepViewModelBase)shell.Users.EPUsersStepViewModel : shell.Customers.EPCustomersStepViewModel;
             var notifications = users ? shell.Users.NotificationsViewModel : shell.Customers.NotificationsViewModel;
 
             AppTestHost.WaitFor(() => notifications.Notifications.Any() && !step.BusyWatcher.IsBusy);
-            Assert.Null(users ? (object)shell.Users.EPUsersStepViewModel.UsersData : shell.Customers.EPUsersStepViewModel.CustomersData);
+            Assert.Null(users ? (object)shell.Users.EPUsersStepViewModel.UsersData : shell.Customers.EPCustomersStepViewModel.CustomersData);
 
             // Next on the step that has no rows reports the server again, not a missing list
             step.NextCommand.Execute(null);

@@ -50,12 +50,12 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
 
             // Each later step is enabled only once the connection it depends on is up.
             _connection.Connected.BindTo(this, v => v.QBConnectionViewModel.IsEnabled);
-            _qbSession.SessionOpened.BindTo(this, v => v.EPUsersStepViewModel.IsEnabled);
+            _qbSession.SessionOpened.BindTo(this, v => v.EPCustomersStepViewModel.IsEnabled);
 
             DisplayName = Resources.CustomersView_Header;
             EPConnectionViewModel.DisplayName = Resources.EasyProjects_StepName;
             QBConnectionViewModel.DisplayName = Resources.QuickBooks_StepName;
-            EPUsersStepViewModel.DisplayName = Resources.CustomersView_Customers_StepName;
+            EPCustomersStepViewModel.DisplayName = Resources.CustomersView_Customers_StepName;
             FinishStepViewModel.DisplayName = Resources.Finish_StepName;
 
             // Next events chain the connection steps; the customer step's own next step is
@@ -66,12 +66,12 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
             // Item order defines step order and is what DeactivateItem uses to pick the next item.
             Items.Add(EPConnectionViewModel);
             Items.Add(QBConnectionViewModel);
-            Items.Add(EPUsersStepViewModel);
+            Items.Add(EPCustomersStepViewModel);
             Items.Add(FinishStepViewModel);
             
             NotificationsViewModel.Subscribe(EPConnectionViewModel.Notificator);
             NotificationsViewModel.Subscribe(QBConnectionViewModel.Notificator);
-            NotificationsViewModel.Subscribe(EPUsersStepViewModel.Notificator);
+            NotificationsViewModel.Subscribe(EPCustomersStepViewModel.Notificator);
             NotificationsViewModel.Subscribe(FinishStepViewModel.Notificator);
 
             // The first step is active from initialization even before any navigation event.
@@ -111,7 +111,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Customers
             set;
         }
 
-        public virtual EPCustomersStepViewModel EPUsersStepViewModel
+        public virtual EPCustomersStepViewModel EPCustomersStepViewModel
         {
             get;
             set;
