@@ -39,13 +39,11 @@ namespace Evtalix.QuickBooks.App.Properties
         {
             Settings settings = new Settings();
 
-            IQBClientSettings clientSettings = new QBClientSettings()
+            return new QBClientSettings()
             {
                 QBFile = settings.QBFile,
                 Timeout = settings.QBTimeout
             };
-
-            return clientSettings;
         }
 
         /// <summary>

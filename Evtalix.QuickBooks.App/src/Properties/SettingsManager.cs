@@ -22,7 +22,7 @@ namespace Evtalix.QuickBooks.App.Properties
         {
             Settings settings = new Settings();
 
-            IClientSettings clientSettings = new ClientSettings()
+            return new ClientSettings()
             {
                 EasyProjectsRoot = settings.EasyProjectsRoot,
                 UserName = settings.UserName,
@@ -38,8 +38,6 @@ namespace Evtalix.QuickBooks.App.Properties
                 IsDontImportTasksEndedAgo = settings.IsDontImportTasksEndedAgo,
                 DontImportTasksEndedDaysAgo = settings.DontImportTasksEndedDaysAgo
             };
-
-            return clientSettings;
         }
 
         /// <summary>

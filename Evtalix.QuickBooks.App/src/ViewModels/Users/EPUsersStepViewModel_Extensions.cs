@@ -13,7 +13,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
         UserDataModel GetUserDataModel(User user)
         {
             // New rows start checked, and Employee comes from any saved mapping for this user id.
-            var ret =
+            return
                 new UserDataModel()
                 {
                     UserId = user.Id,
@@ -23,7 +23,6 @@ namespace Evtalix.QuickBooks.App.ViewModels.Users
                     Checked = true,
                     Employee = GetMappingEmployee(user.Id)
                 };
-            return ret;
         }
     }
 }
