@@ -58,7 +58,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.Connection
             Notificator.RegisterCommand(ConnectCommand);
             ConnectCommand.RegisterAsyncAction(o =>
             {
-                using (var t = BusyWatcher.GetTicket())
+                using (BusyWatcher.GetTicket())
                 {
                     // Settings are loaded fresh on each connect so the saved timeout is used and
                     // the file write below keeps the other stored values.

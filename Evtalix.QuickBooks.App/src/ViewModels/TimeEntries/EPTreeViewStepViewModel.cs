@@ -372,7 +372,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 
                     try
                     {
-                        using (var busy = BusyWatcher.GetTicket())
+                        using (BusyWatcher.GetTicket())
                         {
                             _connection.Connect();
 
@@ -674,7 +674,7 @@ namespace Evtalix.QuickBooks.App.ViewModels.TimeEntries
 
             protected virtual void CollectDataAndGoToPreview()
             {
-                using (var busy = BusyWatcher.GetTicket())
+                using (BusyWatcher.GetTicket())
                 {
                     Notificator.Clear();
 
